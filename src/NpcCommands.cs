@@ -1,0 +1,77 @@
+using UnityEngine;
+using Yarn.Unity;
+
+public class NpcCommands : MonoBehaviour
+{
+    /// <summary>
+    /// Yarn command that hides, rather than destroys, the current talker.
+    /// </summary>
+    [YarnCommand("DESTROY")]
+    public void DestroyNpc()
+    {
+        GameObject talkerObject = DialogueUI.ins.talkerObject;
+        if (talkerObject != null)
+        {
+            Debug.Log("Destroying " + talkerObject + ".");
+            talkerObject.SetActive(false);
+            return;
+        }
+        Debug.Log("There's no NPC talker object to destroy...");
+    }
+
+    [YarnCommand("DESTROYOTHER")]
+    public void DestroyNpc(string npcName)
+    {
+        // Find only sees active objects.
+        GameObject gameObject = GameObject.Find(npcName);
+        if (gameObject != null)
+        {
+            Debug.Log("Destroying " + gameObject + ".");
+            gameObject.SetActive(false);
+            return;
+        }
+        Debug.Log("There's no GameObject named '" + npcName + "' to destroy...");
+    }
+
+    [YarnCommand("CHANGE")]
+    public void ChangeNpc()
+    {
+        GameObject talkerObject = DialogueUI.ins.talkerObject;
+        if (talkerObject != null)
+        {
+            this.ChangeNpc(talkerObject);
+            return;
+        }
+        Debug.Log("There's no NPC talker object to change...");
+    }
+
+    [YarnCommand("CHANGEOTHER")]
+    public void ChangeNpc(string npcName)
+    {
+        GameObject gameObject = GameObject.Find(npcName);
+        if (gameObject != null)
+        {
+            this.ChangeNpc(gameObject);
+            return;
+        }
+        Debug.Log("There's no GameObject named '" + npcName + "' to change...");
+    }
+
+    private void ChangeNpc(GameObject gameObject)
+    {
+        if (gameObject != null)
+        {
+            NpcChanger[] componentsInChildren = gameObject.GetComponentsInChildren<NpcChanger>();
+            int i = 0;
+            while (i < componentsInChildren.Length)
+            {
+                // The exact type check leaves glow changers out.
+                if (componentsInChildren[i].GetType() != typeof(NpcGlowChanger))
+                {
+                    componentsInChildren[i].Change();
+                }
+                i++;
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace UnityStandardAssets.ImageEffects
+{
+    /// <summary>
+    /// Unity saves these as their numbers, so keep the explicit values when adding styles.
+    /// </summary>
+    public enum LensflareStyle34
+    {
+        Ghosting = 0,
+        Anamorphic = 1,
+        Combined = 2,
+    }
+
+    public enum TweakMode34
+    {
+        Basic = 0,
+        Complex = 1,
+    }
+}
