@@ -62,7 +62,7 @@ public class ResolutionInit : MonoBehaviour
 		{
 			Screen.SetResolution((int)options.resolution.width, (int)options.resolution.height, true);
 		}
-		else if (options.windowType == WindowType.WindowsMaximized)
+		else if (options.windowType == WindowType.Maximized)
 		{
 			StartCoroutine(WindowsMaximized());
 		}
