@@ -25,8 +25,6 @@ namespace UnityEngine
             }
         }
 
-        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
@@ -89,8 +87,6 @@ namespace UnityEngine
             double dot = Math.Clamp(Dot(from, to) / denominator, -1.0, 1.0);
             return (float)(Math.Acos(dot) * (180.0 / Math.PI));
         }
-
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -217,7 +213,7 @@ namespace UnityEngine
         }
 
         // Spherical interpolation along the shorter way; t clamped to 0..1.
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
             double dot = Dot(a, b);
@@ -334,9 +330,7 @@ namespace UnityEngine
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
@@ -368,11 +362,6 @@ namespace UnityEngine
         {
             this.x = x; this.y = y; this.width = width; this.height = height;
         }
-
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
     }
 
     public struct Bounds
@@ -381,10 +370,6 @@ namespace UnityEngine
         public Vector3 size;
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-
-        public Vector3 extents { get => size * 0.5f; set => size = value * 2f; }
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
     }
 
     public struct Resolution
@@ -398,7 +383,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Epsilon = float.Epsilon;
         public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
 
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
@@ -415,12 +399,9 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 
         // Halves round to the even neighbour (System.Math.Round), as in Unity.
         public static float Round(float f) => (float)Math.Round(f);
@@ -458,22 +439,15 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        float inSlope, outSlope;
-        // Keys made without tangents are joined by straight lines; keys with tangents by Hermite curves.
-        internal bool hasTangents;
+        public float inTangent;
+        public float outTangent;
 
-        public Keyframe(float time, float value)
-        {
-            this.time = time; this.value = value; inSlope = 0f; outSlope = 0f; hasTangents = false;
-        }
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
-            this.time = time; this.value = value; inSlope = inTangent; outSlope = outTangent; hasTangents = true;
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
         }
-
-        public float inTangent { get => inSlope; set { inSlope = value; hasTangents = true; } }
-        public float outTangent { get => outSlope; set { outSlope = value; hasTangents = true; } }
     }
 
     public class AnimationCurve
@@ -494,11 +468,9 @@ namespace UnityEngine
             }
         }
 
-        public int length => sortedKeys.Length;
-
         // Clamped outside the keys (Unity's default wrap mode); 0 for a curve without keys.
-        // Between two keys: linear when either was made without tangents, else cubic Hermite
-        // with the keys' tangents (an infinite tangent holds the left value, a stepped key).
+        // Between two keys: cubic Hermite with the keys' tangents (an infinite tangent holds the
+        // left value, a stepped key).
         public float Evaluate(float time)
         {
             int n = sortedKeys.Length;
@@ -511,7 +483,6 @@ namespace UnityEngine
             float dt = k1.time - k0.time;
             if (dt <= 0f) return k1.value;
             float s = (time - k0.time) / dt;
-            if (!k0.hasTangents || !k1.hasTangents) return k0.value + (k1.value - k0.value) * s;
             float m0 = k0.outTangent, m1 = k1.inTangent;
             if (float.IsInfinity(m0) || float.IsInfinity(m1)) return k0.value;
             float s2 = s * s, s3 = s2 * s;
