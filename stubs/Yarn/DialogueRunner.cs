@@ -47,15 +47,12 @@ namespace Yarn.Unity
 
         /// <summary>
         /// Stops whatever this runner is running (a dialogue in progress is cut off without
-        /// DialogueComplete), makes sourceObject the talker of DialogueUI.ins, and starts
-        /// RunDialogue(startNode) as a coroutine.
+        /// DialogueComplete) and starts RunDialogue(startNode) as a coroutine.
         /// </summary>
         public void StartDialogue(string startNode, GameObject sourceObject)
         {
             StopAllCoroutines();
             dialogue.Stop();
-            if (DialogueUI.ins != null)
-                DialogueUI.ins.talkerObject = sourceObject;
             StartCoroutine(RunDialogue(startNode));
         }
 
