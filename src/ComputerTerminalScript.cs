@@ -23,6 +23,7 @@ public class ComputerTerminalScript : MonoBehaviour {
 	public void StartAcceptingInput() {
 		if (!this.waitingForInput) {
 			this.waitingForInput = true;
+			ComputerTerminalScript.activeTerminal = this;
 			UpdateText();
 		}
 	}
@@ -96,6 +97,9 @@ public class ComputerTerminalScript : MonoBehaviour {
 	
 	void Start () {
 		this.waitingForInput = this.playerKeyboardInput;
+		if (this.waitingForInput) {
+			ComputerTerminalScript.activeTerminal = this;
+		}
 		this.terminalOutput = this.initialFirstLine;
 		this.playerInput = "";
 		UpdateText();
