@@ -219,10 +219,9 @@ public class CleanMover : MonoBehaviour
 				if (canPush)
 				{
 					CleanMover colliderActor = collisionHit.collider.GetComponent<CleanMover>();
-					// A mover only passes velocity on when the other mover's last pusher is this
-					// one. Since FixedUpdate resets that field to null, a push carries on only
-					// from a chain that was set up in the same step.
-					if (colliderActor != null && colliderActor.canBePushed && colliderActor.GetLastPushedBy() == this)
+					// A mover passes velocity on once per step: the pushed mover's last pusher
+					// becomes this one until its FixedUpdate resets that field to null.
+					if (colliderActor != null && colliderActor.canBePushed && colliderActor.GetLastPushedBy() != this)
 					{
 						if ((dir == 0 && velocityX > 0) || (dir == 2 && velocityX < 0))
 						{
@@ -462,22 +461,15 @@ public class CleanMover : MonoBehaviour
 				transform.position += pixelSize * Vector3.right;
 			}
 		}
-		// After moving sideways, any height gained from steps is given back if ground is right
-		// below. If not, the body drops a unit at a time until it lands or the steps run out, so
-		// it stays on slopes going down.
+		// After moving sideways, height gained from steps is kept if ground is right below. If
+		// not, the body drops a unit at a time until it lands or the steps run out, so it stays on
+		// slopes going down.
 		if (floor && stepUpPixels > 0)
 		{
-			if (TestCollisionDown(1f))
+			while (step < stepUpPixels && !TestCollisionDown(1f))
 			{
-				transform.position -= (stepUpPixels - step) * Vector3.up;
-			}
-			else
-			{
-				while (step < stepUpPixels && !TestCollisionDown(1f))
-				{
-					transform.position -= Vector3.up;
-					step ++;
-				}
+				transform.position -= Vector3.up;
+				step ++;
 			}
 		}
 
@@ -508,17 +500,10 @@ public class CleanMover : MonoBehaviour
 		}
 		if (floor && stepUpPixels > 0)
 		{
-			if (TestCollisionDown(1f))
+			while (step < stepUpPixels && !TestCollisionDown(1f))
 			{
-				transform.position -= (stepUpPixels - step) * Vector3.up;
-			}
-			else
-			{
-				while (step < stepUpPixels && !TestCollisionDown(1f))
-				{
-					transform.position -= Vector3.up;
-					step ++;
-				}
+				transform.position -= Vector3.up;
+				step ++;
 			}
 		}
 

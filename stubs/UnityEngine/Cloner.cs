@@ -116,7 +116,9 @@ namespace UnityEngine
             }
             if (IsEngineType(actual)) return true;
             if (!actual.IsDefined(typeof(SerializableAttribute), false)) return false;
-            object instance = Activator.CreateInstance(actual, true);
+            // Like the engine's serializer, a class without a parameterless constructor is made without one.
+            object instance = actual.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(actual, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(actual);
             foreach (var field in actual.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 if (Serialized(field) && Copy(field.GetValue(value), field.FieldType, map, depth + 1, out var f))
                     field.SetValue(instance, f);

@@ -23,7 +23,7 @@ namespace UnityEngine
             get
             {
                 foreach (var cam in FindObjectsOfType<Camera>())
-                    if (cam.tag == "MainCamera") return cam;
+                    if (cam.enabled && cam.tag == "MainCamera") return cam;
                 return null;
             }
         }

@@ -69,8 +69,9 @@ namespace UnityEngine
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 if (go is T g) found.Add(g);
+                // Like the engine, a disabled component of an active object is found too.
                 foreach (var c in go.components)
-                    if (c is T t && !(c is Behaviour b && !b.enabled)) found.Add(t);
+                    if (c is T t) found.Add(t);
             }
             return found.ToArray();
         }

@@ -66,7 +66,7 @@ namespace UnityEngine
             Vector2 dir = direction.normalized;
             foreach (var collider in Object.FindObjectsOfType<Collider2D>())
             {
-                if ((layerMask & (1 << collider.gameObject.layer)) == 0) continue;
+                if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0) continue;
                 float d = Distance(collider.Outline(), origin, dir);
                 if (d <= distance && d < best.distance)
                     best = new RaycastHit2D { collider = collider, distance = d, point = origin + dir * d };
