@@ -227,7 +227,10 @@ public static class DegreesScene
         music.levelManager = levels;
         music.clips = new[] { Sound("lab theme"), Sound("hall theme"), Sound("lab theme 2"), Sound("water theme") };
         music.clipVolumes = new[] { 0.8f, 0.8f, 0.8f, 0.8f };
-        Add("SFX World Rotation").AddComponent<AudioSource>().gameObject.AddComponent<SFXWorldRotation>();
+        // The rotation sound loops; SFXWorldRotation only sets its pitch and volume.
+        var rotationSound = Add("SFX World Rotation").AddComponent<AudioSource>();
+        rotationSound.loop = true;
+        rotationSound.gameObject.AddComponent<SFXWorldRotation>();
         Add("NpcCommands").AddComponent<NpcCommands>();
 
         var light = Add("Light", null, 0, 100, -50).AddComponent<Light>();
@@ -243,7 +246,7 @@ public static class DegreesScene
         colours.colourChanges = new[] { new ColourChanger.MatColourChange { colourName = "_Color", newColour = new Color(0.2f, 0.1f, 0.3f) } };
     }
 
-    /// <summary>Level index, world rotation, spawned scenes, player, dialogue, held items and loading.</summary>
+    /// <summary>Level index, world rotation, spawned scenes, player, dialogue, held items, menu, camera and loading.</summary>
     public static string State()
     {
         var levels = DegreesLevelManager.ins;
@@ -251,17 +254,38 @@ public static class DegreesScene
         var world = DegreesWorldRotator.ins;
         var player = world.player;
         var ui = DialogueUI.ins;
-        var scenes = world.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.name.Replace("(Clone)", ""));
+        var scenes = world.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.name.Replace("(Clone)", "") + Contents(t));
         string status = (player.dead ? "dead" : "alive") + (player.enabled ? "" : " disabled") + (player.gameObject.activeInHierarchy ? "" : " hidden");
         string line = ui.lineTMP.text.Substring(0, Math.Min(ui.lineTMP.maxVisibleCharacters, ui.lineTMP.text.Length)).Replace("\n", "\\n");
         var options = ui.optionButtons.Where(b => b.gameObject.activeSelf)
             .Select(b => b.transform.Find("Option #").GetComponent<TextMeshProUGUI>().text + " " + b.transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
         var bar = UnityEngine.Object.FindObjectOfType<LoadyBar>();
+        var camera = HQ.camController;
+        var sounds = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.volume > 0.005f)
+            .Select(a => a.clip.name + " " + a.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
         return "level " + levels.levelIndex + " | world " + Program.V(world.transform.eulerAngles) + " | scenes " + string.Join(", ", scenes)
             + " | player " + Program.V(player.transform.position) + " " + status
-            + (ui.dialogContainer.gameObject.activeSelf ? " | line \"" + (ui.nameTMP.text == "" ? "" : ui.nameTMP.text + ": ") + line + "\" options [" + string.Join("; ", options) + "]" : "")
+            + (ui.dialogContainer.gameObject.activeSelf ? " | line \"" + (ui.nameTMP.text == "" ? "" : ui.nameTMP.text + ": ") + line + "\" options [" + string.Join("; ", options) + "]"
+                + " bubble " + Program.V(ui.dialogContainer.position) + " tail x " + ((RectTransform)ui.dialogContainer.Find("Tail")).anchoredPosition.x.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) : "")
             + " | items [" + string.Join(", ", DegreesItemBank.ins.heldItems) + "]"
-            + (bar != null ? " | loading " + bar.fullBar.localScale.x.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "");
+            + " | vars " + string.Join(" ", new[] { "$metScientist", "$mood", "$coin", "$rang" }.Select(n => n + "=" + DegreesVarBank.ins.GetValue(n).AsString))
+            + (BackgroundPattern.ins.waterIsDead ? " | water dead" : "") + " | sounds " + string.Join(", ", sounds)
+            + " | sorting player " + player.graphic.GetComponent<SpriteRenderer>().sortingOrder + "-" + player.graphic.transform.Find("hair").GetComponent<SpriteRenderer>().sortingOrder
+            + " of " + (UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Max(r => r.sortingOrder) + 1)
+            + (DegreesGameMenu.ins.isOpen ? " | menu open" : "")
+            + " | camera " + Program.V(camera.transform.position) + " zoom " + camera.cam.orthographicSize.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture)
+            + (camera.enabled ? "" : " frozen") + " on " + string.Join(", ", camera.followTargets.Select(t => t.name))
+            + (bar != null ? " | loading " + bar.fullBar.localScale.x.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)
+                + " figures " + Program.V(bar.playerFloating.position) + " " + Program.V(bar.moonFloating.position) : "");
+    }
+
+    /// <summary>A spawned scene's terrain triangles and active things, each by its sprite with its active parts.</summary>
+    static string Contents(Transform scene)
+    {
+        var things = scene.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "Floor")
+            .Select(t => t.GetComponent<MalleableTerrain>() != null ? "terrain " + t.GetComponent<MeshFilter>().mesh.triangles.Length / 3
+                : t.GetComponent<SpriteRenderer>().sprite.name + string.Concat(t.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => "+" + c.name)));
+        return " (" + string.Join(", ", things) + ")";
     }
 
     static GameObject Add(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)

@@ -127,6 +127,7 @@ public class DegreesDialogueRunner : DialogueRunner
         lastDialogueTimeContext = timeContext;
 
         dialogueSource = sourceObject;
+        DialogueUI.ins.talkerObject = sourceObject;
         dialogVisual = sourceObject.GetComponent<DialogVisuals>();
 
         (variableStorage as DegreesVarBank).SetTimeContext(timeContext);

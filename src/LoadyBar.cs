@@ -101,7 +101,7 @@ public class LoadyBar : MonoBehaviour
         }
         if (this.progress < 0.95f)
         {
-            Vector3 playerPosition = HQ.EaseVector3(this.playerFloating.transform.position, this.finishedForPlayer ? this.playerFollow.transform.position : this.playerFollow.transform.position, 3f, 16f, Time.deltaTime);
+            Vector3 playerPosition = HQ.EaseVector3(this.playerFloating.transform.position, this.finishedForPlayer ? this.endPos.transform.position : this.playerFollow.transform.position, 3f, 16f, Time.deltaTime);
             playerPosition.z = this.playerFloating.transform.position.z;
             this.playerFloating.transform.position = playerPosition;
         }
@@ -115,7 +115,7 @@ public class LoadyBar : MonoBehaviour
         this.playerFloating.transform.localRotation = Quaternion.Euler(0f, 0f, this.playerAngle);
         if (this.progress < 0.95f)
         {
-            Vector3 moonPosition = HQ.EaseVector3(this.moonFloating.transform.position, this.finishedForMoon ? this.moonFollow.transform.position : this.moonFollow.transform.position, 4f, 15f, Time.deltaTime);
+            Vector3 moonPosition = HQ.EaseVector3(this.moonFloating.transform.position, this.finishedForMoon ? this.endPos.transform.position : this.moonFollow.transform.position, 4f, 15f, Time.deltaTime);
             moonPosition.z = this.moonFloating.transform.position.z;
             this.moonFloating.transform.position = moonPosition;
         }
