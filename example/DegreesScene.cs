@@ -246,7 +246,7 @@ public static class DegreesScene
         colours.colourChanges = new[] { new ColourChanger.MatColourChange { colourName = "_Color", newColour = new Color(0.2f, 0.1f, 0.3f) } };
     }
 
-    /// <summary>Level index, world rotation, spawned scenes, player, dialogue, held items, menu, camera and loading.</summary>
+    /// <summary>Level index, world rotation, spawned scenes, player, dialogue, held items, menu, camera, screen and loading.</summary>
     public static string State()
     {
         var levels = DegreesLevelManager.ins;
@@ -263,18 +263,20 @@ public static class DegreesScene
         var camera = HQ.camController;
         var sounds = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.volume > 0.005f)
             .Select(a => a.clip.name + " " + a.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
-        return "level " + levels.levelIndex + " | world " + Program.V(world.transform.eulerAngles) + " | scenes " + string.Join(", ", scenes)
+        return "level " + levels.levelIndex + " checkpoint " + levels.GetCheckpoint() + " | world " + Program.V(world.transform.eulerAngles) + " | scenes " + string.Join(", ", scenes)
             + " | player " + Program.V(player.transform.position) + " " + status
             + (ui.dialogContainer.gameObject.activeSelf ? " | line \"" + (ui.nameTMP.text == "" ? "" : ui.nameTMP.text + ": ") + line + "\" options [" + string.Join("; ", options) + "]"
                 + " bubble " + Program.V(ui.dialogContainer.position) + " tail x " + ((RectTransform)ui.dialogContainer.Find("Tail")).anchoredPosition.x.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) : "")
             + " | items [" + string.Join(", ", DegreesItemBank.ins.heldItems) + "]"
-            + " | vars " + string.Join(" ", new[] { "$metScientist", "$mood", "$coin", "$rang" }.Select(n => n + "=" + DegreesVarBank.ins.GetValue(n).AsString))
+            + " | vars " + string.Join(" ", new[] { "$metScientist", "$mood", "$coin", "$rang" }.Where(n => DegreesVarBank.ins.GetValue(n).AsString != "").Select(n => n + "=" + DegreesVarBank.ins.GetValue(n).AsString))
             + (BackgroundPattern.ins.waterIsDead ? " | water dead" : "") + " | sounds " + string.Join(", ", sounds)
             + " | sorting player " + player.graphic.GetComponent<SpriteRenderer>().sortingOrder + "-" + player.graphic.transform.Find("hair").GetComponent<SpriteRenderer>().sortingOrder
             + " of " + (UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Max(r => r.sortingOrder) + 1)
             + (DegreesGameMenu.ins.isOpen ? " | menu open" : "")
             + " | camera " + Program.V(camera.transform.position) + " zoom " + camera.cam.orthographicSize.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture)
             + (camera.enabled ? "" : " frozen") + " on " + string.Join(", ", camera.followTargets.Select(t => t.name))
+            + " | screen " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " full" : "")
+            + ", fade cameras " + GameObject.Find("Main").transform.Cast<Transform>().Count(t => t.name == "Fade Camera(Clone)")
             + (bar != null ? " | loading " + bar.fullBar.localScale.x.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)
                 + " figures " + Program.V(bar.playerFloating.position) + " " + Program.V(bar.moonFloating.position) : "");
     }
