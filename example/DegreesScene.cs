@@ -246,7 +246,8 @@ public static class DegreesScene
         colours.colourChanges = new[] { new ColourChanger.MatColourChange { colourName = "_Color", newColour = new Color(0.2f, 0.1f, 0.3f) } };
     }
 
-    /// <summary>Level index, world rotation, spawned scenes, player, dialogue, held items, menu, camera, screen and loading.</summary>
+    /// <summary>Level index and checkpoint, world rotation, spawned scenes and what they hold, player, dialogue, held items,
+    /// variables, dead water, sounds playing, the player's sorting, menu, camera, screen and loading.</summary>
     public static string State()
     {
         var levels = DegreesLevelManager.ins;
@@ -287,7 +288,7 @@ public static class DegreesScene
         var things = scene.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "Floor")
             .Select(t => t.GetComponent<MalleableTerrain>() != null ? "terrain " + t.GetComponent<MeshFilter>().mesh.triangles.Length / 3
                 : t.GetComponent<SpriteRenderer>().sprite.name + string.Concat(t.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => "+" + c.name)));
-        return " (" + string.Join(", ", things) + ")";
+        return things.Any() ? " (" + string.Join(", ", things) + ")" : "";
     }
 
     static GameObject Add(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)

@@ -150,7 +150,7 @@ public class DegreesLevelManager : MonoBehaviour {
 		// against levelIndex.
 		LevelOff(levelIndex);
 		LevelOff(levelIndex+1);
-		levelIndex = checkpoint_levelIndex;
+		SetLevelIndex(checkpoint_levelIndex);
 		LevelOn(levelIndex, false);
 		LevelOn(levelIndex+1, false);
 
@@ -222,7 +222,7 @@ public class DegreesLevelManager : MonoBehaviour {
 			isDeadWorld = activeLevels[li].gameObject.transform.GetComponentsInChildren<IsDeadWorld>();
 		}
 
-		if (isDeadWorld.Length == 0) {
+		if (isDeadWorld.Length == 0 && activeLevels[li]!=null) {
 			Debug.LogError("No IsDeadWorlds found in level @" + activeLevels[li].gameObject.name + "@");
 		}
 
@@ -343,7 +343,7 @@ public class DegreesLevelManager : MonoBehaviour {
 		}
 		
 		for (int i = 0; i < 2; i++) {
-			int mod = (levelIndex+i) % 4;
+			int mod = HQ.Mod(levelIndex+i,4);
 			if (worldIsOut[mod]) {
 				// Only the second scene of the pair counts as entering from the left.
 				changeFlag = changeFlag || LevelOn(levelIndex+i, (i > 0));

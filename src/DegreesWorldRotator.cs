@@ -127,6 +127,9 @@ public class DegreesWorldRotator : MonoBehaviour
         // the checkpoint turn starts, or without a level manager the player is re-centred.
         if (!player.enabled)
         {
+            // Nothing pulls the checkpoint turn toward a right angle on its way.
+            allowedToSnap = false;
+            snappingStrength = 0f;
             if (dialogRunner.isDialogueRunning)
             {
                 dialogRunner.StopDialogue();
@@ -158,6 +161,7 @@ public class DegreesWorldRotator : MonoBehaviour
                     // Restores last frame's world rotation and player position, taking back the
                     // move that killed the player.
                     base.transform.rotation = previousRotation;
+                    playerContainer.transform.rotation = Quaternion.identity;
                     player.transform.position = previousPlayerPosition;
                     // Each repeated death within half a second bounces back weaker: factor 1.0,
                     // 0.95 ... 0.80 for repetitions 1 to 5, then 0.75 from the sixth.
@@ -222,6 +226,7 @@ public class DegreesWorldRotator : MonoBehaviour
                 {
                     rotationVelocity += rotationInput;
                 }
+                allowedToSnap = rotationInput == Vector3.zero;
             }
         }
         // Stored after input but before FixedUpdate applies velocity, so a death rewinds exactly

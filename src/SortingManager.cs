@@ -139,7 +139,7 @@ public class SortingManager : MonoBehaviour
 				// Destroyed renderers are placed toward the front.
 				if (!a.isSgroup && a.srend == null)
 				{
-					return -1;
+					return (!b.isSgroup && b.srend == null) ? 0 : -1;
 				}
 				
 				if (!b.isSgroup && b.srend == null)

@@ -96,7 +96,8 @@ namespace UnityEngine
                 return true;
             }
             Type actual = value.GetType();
-            if (actual.IsPrimitive || actual.IsEnum || value is string || actual.IsValueType) return true;
+            // A [Serializable] struct of the game's is copied field by field, like a class.
+            if (actual.IsPrimitive || actual.IsEnum || value is string || (actual.IsValueType && (IsEngineType(actual) || !actual.IsDefined(typeof(SerializableAttribute), false)))) return true;
             if (depth > 8) return false;
             if (value is Array array)
             {
