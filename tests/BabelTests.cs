@@ -4,6 +4,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 public class BabelTests
 {
@@ -13,14 +14,6 @@ public class BabelTests
     static Transform Level(string name) { return World.Find("levelsFolder/" + name); }
     static bool Playing(string name) { return MotherOfSounds.GetAudioSource(name).isPlaying; }
     static string PlayerSprite { get { return Player.Find("graphic").GetComponent<SpriteRenderer>().sprite.name; } }
-    static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, Program.V(actual)); }
-
-    static void Hold(KeyCode key, int frames)
-    {
-        Host.PressKey(key);
-        Host.Frames(frames);
-        Host.ReleaseKey(key);
-    }
 
     /// <summary>The babel scene, past its opening, with the player at level 1's playerstart.</summary>
     static void Babel()

@@ -8,6 +8,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 using Yarn;
 
 public class DegreesDialogueTests
@@ -18,20 +19,6 @@ public class DegreesDialogueTests
     static GameObject Talker { get { return GameObject.Find("Scientist"); } }
     static string Label(Component button, string child) { return button.transform.Find(child).GetComponent<TextMeshProUGUI>().text; }
     static bool Playing(string clip) { return GameObject.Find("[ Mx CLIP PLAYER ]").GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying && s.clip.name == clip); }
-
-    static void Press(KeyCode key)
-    {
-        Host.PressKey(key);
-        Host.Frame();
-        Host.ReleaseKey(key);
-    }
-
-    static void Hold(KeyCode key, int frames)
-    {
-        Host.PressKey(key);
-        Host.Frames(frames);
-        Host.ReleaseKey(key);
-    }
 
     /// <summary>The degrees scene, loaded (the bar is gone at frame 94).</summary>
     static void Degrees()
@@ -56,16 +43,6 @@ public class DegreesDialogueTests
         return UI.lineTMP.text;
     }
 
-    /// <summary>Everything Debug.Log writes while the action runs.</summary>
-    static string Logged(Action action)
-    {
-        var log = new StringWriter();
-        var stdout = Console.Out;
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(stdout); }
-        return log.ToString();
-    }
 
     [Fact]
     public void D4_TalkerTypesItsLinesSkipsContinuesPicksAndEndsOnAMove()

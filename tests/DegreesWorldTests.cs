@@ -5,6 +5,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 using Yarn;
 
 public class DegreesWorldTests
@@ -16,24 +17,6 @@ public class DegreesWorldTests
     static string Scenes { get { return string.Join(", ", World.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.name.Replace("(Clone)", ""))); } }
     static float OffHome { get { return Quaternion.Angle(World.transform.rotation, Quaternion.Euler(0, 90, 0)); } }
     static bool Playing(string clip) { return Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip.name == clip); }
-    static void Near(Vector3 expected, Vector3 actual, float within = 0.01f) { Assert.True((expected - actual).magnitude < within, Program.V(actual)); }
-
-    static string Logged(System.Action action)
-    {
-        var log = new System.IO.StringWriter();
-        var stdout = System.Console.Out;
-        System.Console.SetOut(log);
-        try { action(); }
-        finally { System.Console.SetOut(stdout); }
-        return log.ToString();
-    }
-
-    static void Hold(KeyCode key, int frames)
-    {
-        Host.PressKey(key);
-        Host.Frames(frames);
-        Host.ReleaseKey(key);
-    }
 
     static void Drag(int button, Vector3 from, Vector3 to)
     {

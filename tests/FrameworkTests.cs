@@ -7,11 +7,11 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 public class FrameworkTests
 {
     static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-    static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, Program.V(actual)); }
     static string Names(Transform parent) { return string.Join(", ", parent.Cast<Transform>().Select(t => t.name)); }
 
     /// <summary>The degrees scene, loaded, and the camera settled from the shake that ends loading.</summary>
@@ -21,16 +21,6 @@ public class FrameworkTests
         Host.Frames(300);
     }
 
-    /// <summary>Everything Debug.Log writes while the action runs.</summary>
-    static string Logged(Action action)
-    {
-        var log = new StringWriter();
-        var stdout = Console.Out;
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(stdout); }
-        return log.ToString();
-    }
 
     /// <summary>A camera rig of its own: a CameraController over an orthographic camera, at rest at the origin.</summary>
     static CameraController Rig(float yaw = 0)

@@ -2,17 +2,11 @@
 // terminal's line-dropping rules.
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 public class TerminalTests
 {
     static string Shown(string name) { return TerminalScene.Shown(GameObject.Find(name).GetComponent<CleanText>()); }
-
-    static void Press(KeyCode key)
-    {
-        Host.PressKey(key);
-        Host.Frame();
-        Host.ReleaseKey(key);
-    }
 
     static void Submit(string input)
     {
