@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     static class Cloner
     {
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -19,15 +19,8 @@ namespace UnityEngine
                 if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
             copy.name = source.name + "(Clone)";
             Transform t = copy.transform;
-            if (parent != null)
-            {
-                t.SetParent(parent, false);
-            }
-            else
-            {
-                t.localPosition = position ?? source.transform.position;
-                t.localRotation = rotation ?? source.transform.rotation;
-            }
+            t.localPosition = position ?? source.transform.position;
+            t.localRotation = rotation ?? source.transform.rotation;
             Host.Refresh(copy);
             return map[original];
         }

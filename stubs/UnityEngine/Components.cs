@@ -12,7 +12,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
         public int cullingMask = -1;
         public Color backgroundColor;
@@ -220,9 +219,8 @@ namespace UnityEngine
 
     public class Canvas : Behaviour { }
 
-    public class WWW : IDisposable
+    public class WWW
     {
-        public readonly byte[] bytes;
         public readonly AudioClip audioClip;
         public bool isDone { get { return true; } }
 
@@ -230,14 +228,12 @@ namespace UnityEngine
         public WWW(string url)
         {
             string path = url.StartsWith("file://") ? url.Substring("file://".Length) : url;
-            bytes = File.ReadAllBytes(path);
+            byte[] bytes = File.ReadAllBytes(path);
             int rate = bytes.Length > 44 ? BitConverter.ToInt32(bytes, 24) : 44100;
             int byteRate = bytes.Length > 44 ? BitConverter.ToInt32(bytes, 28) : 88200;
             int samples = byteRate > 0 ? (int)((long)(bytes.Length - 44) * rate / byteRate) : 0;
             audioClip = AudioClip.Create(Path.GetFileNameWithoutExtension(path), Math.Max(samples, 1), 1, Math.Max(rate, 1), false);
         }
-
-        public void Dispose() { }
     }
 
     public static class RectTransformUtility

@@ -51,14 +51,12 @@ namespace UnityEngine
             Host.DestroyNow(obj);
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Cloner.Clone(original, position, rotation, null);
+            return Cloner.Clone(original, position, rotation);
         }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, null, null, parent); }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
@@ -205,8 +203,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return onEnabled; } }
-
         internal void SetEnabledSilently(bool value) { isEnabled = value; }
     }
 
@@ -233,17 +229,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             foreach (var co in coroutines.ToArray()) co.Stop();
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Host.Send(this, methodName);
         }
 
         public static void print(object message) { Debug.Log(message); }
