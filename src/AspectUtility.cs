@@ -15,21 +15,12 @@ public class AspectUtility : MonoBehaviour
 	public IEnumerator Start()
 	{
 		Camera cam = base.GetComponent<Camera>();
-		if (cam == null)
-		{
-			Debug.LogError("AspectUtility on " + base.name + " has no Camera");
-			yield break;
-		}
 		this.FitCamera(cam);
 		yield return null;
 		this.FitCamera(cam);
 	}
 	private void FitCamera(Camera cam)
 	{
-		if (this._wantedAspectRatio <= 0f || Screen.width <= 0 || Screen.height <= 0)
-		{
-			return;
-		}
 		float screenAspect = (float)Screen.width / (float)Screen.height;
 		if (screenAspect > this._wantedAspectRatio)
 		{

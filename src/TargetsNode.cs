@@ -31,11 +31,6 @@ public class TargetsNode : MonoBehaviour
 		{
 			return;
 		}
-		if (this.targetsController == null)
-		{
-			Debug.LogError("TargetsNode " + base.name + " has no targetsController to move");
-			return;
-		}
 		this.targetsController.targetPosition = base.transform.position;
 		this.targetsController.targetForwardDirection = base.transform.forward;
 		this.targetsController.targetUpDirection = base.transform.up;
