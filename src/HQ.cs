@@ -133,17 +133,11 @@ public static class HQ
 	}
 
 	/// <summary>
-	/// Same as EaseFloat along the straight line to target, with an explicit deltaTime.
+	/// EaseVector3 in the plane, with an explicit deltaTime.
 	/// </summary>
 	public static Vector2 EaseVector2(Vector2 current, Vector2 target, float mult, float linear, float deltaTime)
 	{
-		Vector2 difference = target - current;
-		float distance = difference.magnitude;
-		float step = (distance * mult + linear) * deltaTime;
-
-		if (step >= distance) { return target; }
-
-		return current + difference / distance * step;
+		return EaseVector3(current, target, mult, linear, deltaTime);
 	}
 
 	public static Vector3 EaseVector3(Vector3 current, Vector3 target, float mult, float linear)
