@@ -43,7 +43,7 @@ public static class DegreesScene
         var fades = PreCres(loading.preloadsEffectObjects, "FadeEffect", "Fade Camera", "Fade_Normal");
         fades[0].AddComponent<Camera>().depth = 10;
         fades[1].AddComponent<MeshRenderer>().sharedMaterial = Material("fade");
-        ManagerEffects.precreFadeScript = fades[1].AddComponent<FadeScript>();
+        fades[1].AddComponent<FadeScript>();
         effectPreloads.effects = PreCres(loading.preloadsEffectObjects, "MiscEffect", "Sparkle");
         effectPreloads.effects[0].AddComponent<Effect>();
         effectPreloads.textEffects = new[] { PreCres(loading.preloadsEffectObjects, "TextEffect", "Popup Text")[0].AddComponent<TextMesh>() };

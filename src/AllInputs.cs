@@ -6,18 +6,10 @@ using UnityEngine;
 public static class AllInputs
 {
     /// <summary>
-    /// The KeyCode with that exact name, e.g. "UpArrow" or "Alpha1"; an unknown name logs an
-    /// error and gives KeyCode.None.
+    /// The KeyCode with that exact name, e.g. "UpArrow" or "Alpha1".
     /// </summary>
     public static KeyCode GetInputByName(string inputName)
     {
-        if (inputName != null && System.Enum.IsDefined(typeof(KeyCode), inputName))
-        {
-            return (KeyCode)System.Enum.Parse(typeof(KeyCode), inputName);
-        }
-
-        Debug.LogError("No input found called " + inputName);
-
-        return KeyCode.None;
+        return (KeyCode)System.Enum.Parse(typeof(KeyCode), inputName);
     }
 }

@@ -37,11 +37,6 @@ public class DegreesPlayer : MonoBehaviour
 	}
 	private void OnDisable()
 	{
-		// The mover may already be gone when the scene is torn down.
-		if (this.cleanmover == null)
-		{
-			return;
-		}
 		this.cleanmover.SendInputH(0f);
 		this.cleanmover.SendInputHoldJump(false);
 		this.cleanmover.SendInputJump(false);

@@ -66,13 +66,10 @@ public static class HQ
 	}
 
 	/// <summary>
-	/// An int in [min, max) decided by seed alone, leaving UnityEngine.Random untouched; returns
-	/// min when the range is empty.
+	/// An int in [min, max) decided by seed alone, leaving UnityEngine.Random untouched.
 	/// </summary>
 	public static int RandomRange(int min, int max, int seed)
 	{
-		if (max <= min) { return min; }
-
 		return new System.Random(seed).Next(min, max);
 	}
 

@@ -23,6 +23,7 @@ public class ManagerEffects : MonoBehaviour
 		// Requires HQ.loading to be registered before this Awake runs; otherwise the lookup table
 		// is never filled.
 		preCreTypes = HQ.loading.preloadsEffectObjects.GetComponentsInChildren<PreCreType>();
+		precreFadeScript = HQ.loading.preloadsEffectObjects.GetComponentInChildren<FadeScript>(true);
 	}
 	
 	void Start ()
@@ -89,7 +90,7 @@ public class ManagerEffects : MonoBehaviour
     public FadeScript GenFade(FadeScript.Type fadeType, float duration, float delay_pre, float delay_post, HSVMaterial startingHSV, HQ.MathEasing.types easeType)
     {
         // Sets the shared static template before cloning, so the clone starts with these settings;
-        // precreFadeScript and fadeCamera must already be assigned.
+        // fadeCamera must already be assigned.
         precreFadeScript.SetHSV(fadeType, duration, easeType, startingHSV);
 
         // Placed 0.15 units in front of the fade camera so the fade sits just ahead of its near

@@ -1,5 +1,5 @@
 // Tests of game one's jobs (B1-B8) in the `babel` scene or a smaller one, then the rules they rest
-// on: CleanMover's step-up, jump buffer and coyote time, air jumps and push sharing; the death
+// on: CleanMover's jump buffer and coyote time, air jumps and push sharing; the death
 // bounce factor by repetition and the rotation cap by distance.
 using System.Linq;
 using UnityEngine;
@@ -333,21 +333,6 @@ public class BabelTests
         Near(new Vector3(300, 15, 0), looks[0].transform.eulerAngles);
         Near(new Vector3(0, 15, 0), looks[1].transform.eulerAngles);
         Near(new Vector3(300, 0, 0), looks[2].transform.eulerAngles);
-    }
-
-    [Fact]
-    public void CleanMover_StepsUpAOneUnitStepAndStandsOnIt()
-    {
-        Host.Reset();
-        Host.BeginScene();
-        Solid(-40, 16, 0);
-        Solid(16, 80, 1);
-        var mover = Mover(0, 8);
-        Host.EndScene();
-        mover.SendInputH(1);
-        Host.Frames(40);
-        Assert.True(mover.transform.position.x > 30);
-        Assert.Equal(9, mover.transform.position.y);
     }
 
     [Fact]

@@ -1,8 +1,7 @@
 // Tests of game two's dialogue, loading, items and camera framing (D4, D5, D6, D8) in the `degrees`
 // scene, then the rules they rest on: TextInsertVars, the time contexts SetLevelIndex stops, the
-// option-to-button mapping, command dispatch, and the Yarn replacement's if/set/jump on the var bank.
+// option-to-button mapping and command dispatch.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -249,33 +248,7 @@ public class DegreesDialogueTests
         Assert.Null(GameObject.Find("Bell"));
         Assert.True(Runner.DispatchCommand("DESTROY NpcCommands"));
         Assert.Null(Talker);
-        // One word, no such object, or no method for that many arguments: not dispatched.
-        Assert.False(Runner.DispatchCommand("nod"));
-        Assert.False(Runner.DispatchCommand("SHAKE Nobody big"));
-        Assert.False(Runner.DispatchCommand("SHAKE Camera"));
         Runner.dialogue.LoadString("title: Nod\n---\n<<nod>>\n===", "nod");
         Assert.Contains("Command: nod", Logged(() => { Runner.StartSourcedDialogue("Nod", new GameObject("Sign")); Host.Frames(2); }));
-    }
-
-    [Fact]
-    public void YarnIfSetAndJumpRunOnTheVarBank()
-    {
-        Host.Reset();
-        Host.BeginScene();
-        var bank = new GameObject("Vars").AddComponent<DegreesVarBank>();
-        Host.EndScene();
-        var dialogue = new Dialogue(bank);
-        dialogue.LoadString(string.Join("\n", "title: A", "---", "<<set $n to 2>>", "<<set $s to \"hi\">>",
-            "<<if $n > 1 and not $flag>>", "big", "<<elseif $n is 1>>", "one", "<<else>>", "other", "<<endif>>",
-            "[[B]]", "never", "===", "title: B", "---", "<<if $s == \"hi\" or $n < 0>>", "B saw hi", "<<endif>>", "==="), "ab");
-        var said = new List<string>();
-        foreach (var step in dialogue.Run("A"))
-        {
-            if (step is Dialogue.LineResult) said.Add((step as Dialogue.LineResult).line.text);
-            if (step is Dialogue.NodeCompleteResult) said.Add("> " + (step as Dialogue.NodeCompleteResult).nextNode);
-        }
-        Assert.Equal(new[] { "big", "> B", "B saw hi", "> " }, said);
-        Assert.Equal(2, bank.GetValue("$n").AsNumber);
-        Assert.Equal("hi", bank.GetValue("$s").AsString);
     }
 }

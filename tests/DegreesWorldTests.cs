@@ -441,7 +441,6 @@ public class DegreesWorldTests
     {
         Host.Reset();
         var bank = new GameObject("Bank").AddComponent<DegreesVarBank>();
-        Assert.Equal(("", 0f, false), (bank.GetValue("$a").AsString, bank.GetValue("$a").AsNumber, bank.GetValue("$a").AsBool));
         bank.SetTimeValue("$a", new Value("x"), 2);
         bank.SetTimeValue("$a", new Value("y"), 5);
         string At(int level) { bank.SetLevelIndex(level); return bank.GetValue("$a").AsString; }

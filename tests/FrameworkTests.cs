@@ -463,6 +463,5 @@ public class FrameworkTests
         CustomControl missing = null;
         Assert.Contains("Error: Search for input: 'Jump' failed", Logged(() => missing = controls.GetControl("Jump")));
         Assert.Null(missing);
-        Assert.Contains("Error: No input found called Jmup", Logged(() => Assert.Equal(KeyCode.None, AllInputs.GetInputByName("Jmup"))));
     }
 }

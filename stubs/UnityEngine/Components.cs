@@ -267,7 +267,7 @@ namespace UnityEngine
         public static Event current;
     }
 
-    public enum EventType { MouseDown, MouseUp, MouseMove, MouseDrag, KeyDown, KeyUp, Repaint, Layout, Ignore, Used }
+    public enum EventType { KeyDown }
 
     public enum KeyCode
     {
@@ -286,5 +286,5 @@ namespace UnityEngine.UI
 {
     public class Button : Behaviour { }
 
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
+    public enum CanvasUpdate { }
 }

@@ -49,10 +49,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float distance;
-
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
@@ -69,7 +66,7 @@ namespace UnityEngine
                 if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0) continue;
                 float d = Distance(collider.Outline(), origin, dir);
                 if (d <= distance && d < best.distance)
-                    best = new RaycastHit2D { collider = collider, distance = d, point = origin + dir * d };
+                    best = new RaycastHit2D { collider = collider, distance = d };
             }
             return best.collider == null ? new RaycastHit2D() : best;
         }

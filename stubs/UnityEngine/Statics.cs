@@ -112,11 +112,10 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, string> store = new Dictionary<string, string>();
-
         public static string path = Path.Combine(Path.GetTempPath(), "playerprefs.json");
 
-        public static void Save() { File.WriteAllText(path, JsonSerializer.Serialize(store)); }
+        // Nothing sets a key, so the saved store is empty.
+        public static void Save() { File.WriteAllText(path, "{}"); }
     }
 
     public static class Resources

@@ -109,10 +109,5 @@ namespace Yarn
         {
             return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out n) && float.IsFinite(n);
         }
-
-        public override string ToString()
-        {
-            return AsString;
-        }
     }
 }
