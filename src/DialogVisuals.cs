@@ -63,17 +63,8 @@ public class DialogVisuals : MonoBehaviour
 		}
 		return (float)(lower % 26) / 25f;
 	}
-	/// <summary>
-	/// Counts below 1 are raised to 1, since callers take them as a modulus.
-	/// </summary>
 	public DialogVisuals.SpeechSettings GetSpeechSettings()
 	{
-		if (this.speechSettings == null)
-		{
-			this.speechSettings = new DialogVisuals.SpeechSettings();
-		}
-		this.speechSettings.charsPerRotation = Mathf.Max(1, this.speechSettings.charsPerRotation);
-		this.speechSettings.charsPerSpeakingSound = Mathf.Max(1, this.speechSettings.charsPerSpeakingSound);
 		return this.speechSettings;
 	}
 }

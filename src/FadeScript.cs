@@ -35,9 +35,7 @@ public class FadeScript : MonoBehaviour
 	/// </summary>
 	IEnumerator Start()
 	{
-		// Without a renderer or material it still waits out the fade and removes itself.
-		Renderer fadeRenderer = GetComponent<Renderer>();
-		Material material = fadeRenderer != null ? fadeRenderer.material : null;
+		Material material = GetComponent<Renderer>().material;
 
 		bool fadingIn = fadeType == Type.FadeIn;
 		HSVMaterial none = new HSVMaterial(0, 0, 0);
@@ -71,8 +69,6 @@ public class FadeScript : MonoBehaviour
 
 	void ApplyHSV(Material material, float h, float s, float v)
 	{
-		if (material == null) { return; }
-
 		material.SetFloat("_Hue", h);
 		material.SetFloat("_Saturation", s);
 		material.SetFloat("_Value", v);
