@@ -123,7 +123,7 @@ public class BabelScript : MonoBehaviour {
 		PlayerAnimator pa = player.GetComponent<PlayerAnimator>();
 		transform.rotation = lastClick = homeRot;
 		pa.transform.localPosition = playerHomePos;
-		player.transform.position = playerHomePos;
+		player.transform.localPosition = playerHomePos;
 		pa.Enable();
 		pa.SetDead(false);
 		pa.winner = false;
@@ -315,10 +315,10 @@ public class BabelScript : MonoBehaviour {
 						Camera.main.transform.position = camHomePos;
 					} else {
 	                     // Frame-rate independent smoothing: about 0.1^(30*dt) of the gap is
-	                     // closed each frame.
+	                     // left each frame.
 	                     float num = Mathf.Pow(0.1f, 30 * Time.deltaTime);
 	                     if (num < 1) {
-	                             Camera.main.transform.position = Camera.main.transform.position * (1 - num) + num * camHomePos;
+	                             Camera.main.transform.position = Camera.main.transform.position * num + (1 - num) * camHomePos;
 	                     }
 	                 }
 				}
@@ -328,7 +328,7 @@ public class BabelScript : MonoBehaviour {
 					} else {
 	                     float num = Mathf.Pow(0.1f, 30 * Time.deltaTime);
 	                     if (num < 1) {
-	                             Camera.main.orthographicSize = Camera.main.orthographicSize * (1 - num) + num * camHomeSize;
+	                             Camera.main.orthographicSize = Camera.main.orthographicSize * num + (1 - num) * camHomeSize;
 	                     }
 	                 }
 				}

@@ -58,7 +58,7 @@ public class SoundmakerScript : MonoBehaviour {
 	}
 
 	public void PlayRandom() {
-		this.sounds[Mathf.FloorToInt(Random.value * this.sounds.Length)].Play();
+		this.sounds[Random.Range(0, this.sounds.Length)].Play();
 	}
 
 	public void PlayAll() {

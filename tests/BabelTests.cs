@@ -199,6 +199,20 @@ public class BabelTests
     }
 
     [Fact]
+    public void B4_RespawnKeepsARotatedPlayerstartsLocalSpot()
+    {
+        Host.Reset();
+        BabelScene.Build();
+        Level("1").Find("playerstart").localRotation = Quaternion.Euler(0, 0, 90);
+        Host.Frames(80);
+        Player.position = new Vector3(0, -300, 0);
+        Host.Frame();
+        // Back at the playerstart's local (-24, 8) turned a quarter, falling from (-8, -24).
+        Assert.True(Animator.enabled);
+        Assert.Equal(-8, Player.position.x, 3);
+    }
+
+    [Fact]
     public void B5_StarLightsOnlyFacingTheCameraAndWinsOnTouch()
     {
         Host.Reset();
