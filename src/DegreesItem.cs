@@ -41,7 +41,7 @@ public class DegreesItem : MonoBehaviour
 		// Stops any drop in progress so the two coroutines do not fight over the position.
 		if (this.dropCoroutine != null)
 		{
-			base.StopCoroutine(this.dropCoroutine);
+			DegreesWorldRotator.ins.StopCoroutine(this.dropCoroutine);
 		}
 		this.dropping = false;
 		this.pickUpCoroutine = this.PickUp_IEnum(fromPosition);

@@ -335,20 +335,20 @@ public class DegreesLevelManager : MonoBehaviour {
 		
 		// Both directions drop the scenes just outside the new pair levelIndex and levelIndex+1.
 		if (levelIndexShift > 0) {
-			changeFlag = changeFlag || LevelOff(levelIndex+2);
-			changeFlag = changeFlag || LevelOff(levelIndex-1);
+			changeFlag = changeFlag | LevelOff(levelIndex+2);
+			changeFlag = changeFlag | LevelOff(levelIndex-1);
 		} else if (levelIndexShift < 0) {
-			changeFlag = changeFlag || LevelOff(levelIndex+2);
-			changeFlag = changeFlag || LevelOff(levelIndex-1);
+			changeFlag = changeFlag | LevelOff(levelIndex+2);
+			changeFlag = changeFlag | LevelOff(levelIndex-1);
 		}
 		
 		for (int i = 0; i < 2; i++) {
 			int mod = HQ.Mod(levelIndex+i,4);
 			if (worldIsOut[mod]) {
 				// Only the second scene of the pair counts as entering from the left.
-				changeFlag = changeFlag || LevelOn(levelIndex+i, (i > 0));
+				changeFlag = changeFlag | LevelOn(levelIndex+i, (i > 0));
 			} else {
-				changeFlag = changeFlag || LevelOff(levelIndex+i);
+				changeFlag = changeFlag | LevelOff(levelIndex+i);
 			}
 		}
 		

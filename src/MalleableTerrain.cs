@@ -154,7 +154,7 @@ public class MalleableTerrain : MonoBehaviour
 				}
 				
 				// Drops extra pieces from the end when the edge got shorter than before.
-				for (; x < srends.Count; x++)
+				for (; x < srends.Count;)
 				{
 					if (srends[srends.Count - 1] != null)
 					{
@@ -237,8 +237,11 @@ public class MalleableTerrain : MonoBehaviour
 		}
 		
 		// Cast to int as a list index; needs an entry per enum value up to type, and
-		// MalleableMother.ins must be non-null here.
-		settings = MalleableMother.ins.malleableSettings[(int)type];
+		// MalleableMother.ins must be non-null here. A CUSTOM terrain keeps its own settings.
+		if (type != MalleableMother.MalleableTypes.CUSTOM)
+		{
+			settings = MalleableMother.ins.malleableSettings[(int)type];
+		}
 		
 		if (innerMeshRenderer == null)
 		{
@@ -407,7 +410,7 @@ public class MalleableTerrain : MonoBehaviour
 		
 		// Removes leftovers from an outline that had more points before; both lists are trimmed
 		// from their ends.
-		for (; x2 < Mathf.Max(nodeSrends.Count, rimGraphics.Count); x2++)
+		for (; x2 < Mathf.Max(nodeSrends.Count, rimGraphics.Count);)
 		{
 			if (x2 < nodeSrends.Count)
 			{

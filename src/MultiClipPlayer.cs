@@ -43,7 +43,7 @@ public class MultiClipPlayer : MonoBehaviour
         int i = 0;
         while (i < count)
         {
-            if (this.multiSources[i].isPlaying && this.multiSources[i].clip == clip)
+            if (this.multiSources[i].isPlaying && this.multiSources[i].clip == clip && !this.stoppingSources.Contains(this.multiSources[i]))
             {
                 this.stoppingSources.Add(this.multiSources[i]);
             }

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Adds an eased outline on the child sprite when changed.
+/// Eases the child sprite's outline out when changed (talked to) and back in when unchanged.
 /// </summary>
 public class NpcGlowChanger : NpcChanger
 {

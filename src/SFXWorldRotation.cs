@@ -18,11 +18,11 @@ public class SFXWorldRotation : MonoBehaviour {
 
 	[Header("Settings")]
 	/// The degrees per second rotation change at which max pitch and volume are reached.
-	public float magForFullPitch = 0.07f;
+	public float magForFullPitch = 252f;
 	/// Multiplied by the production of this frame with the last to ease
 	public float smoothingMult = 1f;
 	/// Decremented on top of the production multiplication
-	public float smoothingLin = 1f;
+	public float smoothingLin = 3600f;
 	/// The minimum pitch of the sound effect
 	public float minPitch = 0.05f;
 	/// The maximum pitch of the sound effect.
@@ -67,8 +67,8 @@ public class SFXWorldRotation : MonoBehaviour {
 	}
 
 	void Update() {
-		// Angle turned since last frame, times frame time.
-		float rotChange = Mathf.Abs(Quaternion.Angle(oldWorldRotation, worldRotator.transform.rotation))*Time.deltaTime;
+		// Angle turned since last frame, over frame time: degrees per second (none while time stands).
+		float rotChange = Time.deltaTime > 0 ? Mathf.Abs(Quaternion.Angle(oldWorldRotation, worldRotator.transform.rotation))/Time.deltaTime : 0;
 		
 		rotChangeSmooth = HQ.EaseFloat(rotChangeSmooth, rotChange, smoothingMult, smoothingLin);
 

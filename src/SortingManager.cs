@@ -159,7 +159,8 @@ public class SortingManager : MonoBehaviour
 					{
 						if (b.sgroup.containedSpriteRenderers[bMiddle] == null)
 						{
-							return 1;
+							// Equal to another group whose middle renderer is destroyed.
+							return (a.isSgroup && a.sgroup.containedSpriteRenderers.Length > 0 && a.sgroup.containedSpriteRenderers[a.sgroup.containedSpriteRenderers.Length / 2] == null) ? 0 : 1;
 						}
 					}
 					

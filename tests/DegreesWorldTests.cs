@@ -237,6 +237,12 @@ public class DegreesWorldTests
         Host.Frames(120);
         Assert.Equal(0f, sound.volume, 3);
         Assert.Equal(0.05f, sound.pitch, 2);
+        // 25.2 degrees a second sounds the same at 30 frames a second as at 60.
+        World.enabled = false;
+        Host.frameTime = 1f / 30f;
+        for (int i = 0; i < 10; i++) { World.transform.rotation *= Quaternion.Euler(0, 0.84f, 0); Host.Frame(); }
+        Host.frameTime = 1f / 60f;
+        Assert.Equal((0.18f, 0.28f), (Mathf.Round(sound.volume * 100) / 100, Mathf.Round(sound.pitch * 100) / 100));
 
         var clip = AudioClip.Create("ding", 44100, 1, 44100, false);
         MultiClipPlayer.ins.PlayPitched(clip, 1.5f, 1f);
@@ -298,6 +304,14 @@ public class DegreesWorldTests
         sprites = terrain.GetComponentsInChildren<SpriteRenderer>();
         Assert.Equal(29, sprites.Length);
         Assert.All(sprites, s => Assert.StartsWith("deadMalleableTerrainRimMat", s.sharedMaterial.name));
+
+        // Switched to CUSTOM in the editor, it rebuilds alive from the settings it holds.
+        var custom = terrain.GetComponent<MalleableTerrain>();
+        (custom.type, custom.deadWorld, custom.enabled) = (MalleableMother.MalleableTypes.CUSTOM, false, true);
+        Host.SetPlaying(false);
+        Host.Frame();
+        Assert.True(terrain.GetComponent<MeshRenderer>().enabled);
+        Assert.Equal(29, terrain.GetComponentsInChildren<SpriteRenderer>().Count(s => s.sharedMaterial.name.StartsWith("malleableTerrainRimMat")));
     }
 
     [Fact]
@@ -387,6 +401,9 @@ public class DegreesWorldTests
         // side 1 is edge-on, and side 1 leads again as soon as it shows.
         Turn(135, 179);
         Assert.Equal(1, Levels.levelIndex);
+        // Past the edge in one frame: the shift drops the hall and spawns the side now showing.
+        Turn(181);
+        Assert.Equal("2 Lab, 3 Hall", Scenes);
         Turn(180);
         Assert.Equal(2, Levels.levelIndex);
         Turn(170);
