@@ -56,6 +56,8 @@ public class LoadyBar : MonoBehaviour
         HQ.camController.enabled = false;
         base.gameObject.SetActive(true);
         this.bar.localScale = this.emptyScale;
+        this.progress = this.oldProgress = 0f;
+        this.finishedLoading = this.finishedForPlayer = this.finishedForMoon = false;
         this.playerAngle = UnityEngine.Random.value * 360f;
         this.moonOrbitAngle = UnityEngine.Random.value * 360f;
         this.moonAngle = UnityEngine.Random.value * 360f;
