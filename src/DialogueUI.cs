@@ -217,7 +217,7 @@ public class DialogueUI : DialogueUIBehaviour
             {
                 char currentCharacter;
 
-                if (index >= 0 && index < lineTMP.textInfo.characterInfo.Length)
+                if (index >= 0 && index < characterCount)
                 {
                     currentCharacter = lineTMP.textInfo.characterInfo[index].character;
                 }
@@ -303,7 +303,7 @@ public class DialogueUI : DialogueUIBehaviour
         else
         {
             // Display the line immediately if textSpeed == 0
-            lineTMP.text = lineText;
+            lineTMP.text = lineText.Replace(delayChar.ToString(), string.Empty);
         }
 
         // Show the 'press any key' prompt when done, if we have one
