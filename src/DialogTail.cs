@@ -30,10 +30,10 @@ public class DialogTail : MonoBehaviour
 		if (DialogueUI.ins.talkerObject != null) {
 			Vector2 localPos; // Where the talker's screen point would be on the localized canvas space
 			if (RectTransformUtility.ScreenPointToLocalPointInRectangle (transform.parent as RectTransform, RectTransformUtility.WorldToScreenPoint(HQ.camController.cam, DialogueUI.ins.talkerObject.transform.position), HQ.camController.cam, out localPos)) {
-				// Only X follows the talker; Y keeps its layout value. If the talker's screen
-				// point cannot be mapped onto the parent rect, the tail stays where it was last
-				// frame.
-				rectT.anchoredPosition = new Vector2 (localPos.x, rectT.anchoredPosition.y);
+				// Only X follows the talker, down to xCap; Y keeps its layout value. If the talker's
+				// screen point cannot be mapped onto the parent rect, the tail stays where it was
+				// last frame.
+				rectT.anchoredPosition = new Vector2 (Mathf.Max (localPos.x, xCap), rectT.anchoredPosition.y);
 			}
 		}
 	}
