@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Eases the child sprite's outline out when changed (talked to) and back in when unchanged.
+/// Adds an eased outline on the child sprite when changed.
 /// </summary>
 public class NpcGlowChanger : NpcChanger
 {
@@ -12,13 +12,13 @@ public class NpcGlowChanger : NpcChanger
     public override void Change()
     {
         base.Change();
-        this.ChangeGlow(true);
+        this.ChangeGlow(false);
     }
 
     public override void UnChange()
     {
         base.UnChange();
-        this.ChangeGlow(false);
+        this.ChangeGlow(true);
     }
 
     /// <summary>

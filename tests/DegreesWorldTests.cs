@@ -204,15 +204,15 @@ public class DegreesWorldTests
         Assert.Equal("Scientist", scientist.GetComponent<SpriteRenderer>().sprite.name);
         Assert.True(scientist.Find("hat").gameObject.activeSelf);
 
-        // The glow changer eases the outline in when undone and out when changed.
+        // The glow changer eases the outline in when changed and out when undone.
         var glow = scientist.GetComponent<NpcGlowChanger>();
         var material = scientist.GetComponent<SpriteRenderer>().material;
-        glow.UnChange();
+        glow.Change();
         Host.Frame();
         Assert.InRange(material.GetFloat("_strokeSize"), 0.001f, 0.099f);
         Host.Frames(60);
         Assert.Equal(0.1f, material.GetFloat("_strokeSize"));
-        glow.Change();
+        glow.UnChange();
         Host.Frames(60);
         Assert.Equal(0f, material.GetFloat("_strokeSize"));
     }
