@@ -59,7 +59,7 @@ public static class DegreesScene
     /// <summary>The level "degrees"; the host runs it between BeginScene and EndScene.</summary>
     static void BuildLevel()
     {
-        // The rig wakes first: the influencer and the nodes read HQ.camController in their Awake.
+        // The influencer and the nodes read HQ.camController in their Start, after every Awake.
         var rig = Add("Camera", null, 0, 0, -250);
         rig.tag = "MainCamera";
         var controller = rig.AddComponent<CameraController>();

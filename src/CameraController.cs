@@ -173,8 +173,8 @@ public class CameraController : ControlTypeTargets
 		// DEFAULTS FIX
 		if (this.tag == "MainCamera") {
 			// The last controller tagged MainCamera to wake becomes HQ.camController.
-			// CameraInfluencer falls back to this in its own Awake, so it only finds it if this
-			// Awake ran first.
+			// CameraInfluencer and the camera nodes fall back to this in their Start, after
+			// every Awake.
 			HQ.camController = this;
 		}
 		
@@ -432,7 +432,7 @@ public class CameraController : ControlTypeTargets
 			if (shakeThisFrame) {
 				// Each axis gets a random sign and a size between 40% and 100% of moveShake, e.g.
 				// x=1 gives 0.4 to 1. The offset is rotated into the camera's view plane.
-				moveShakeOffset = (transform.rotation * cam.transform.rotation) * new Vector3 (((UnityEngine.Random.Range (0f, 1f) < 0.5f ? 1 : -1) * UnityEngine.Random.Range (moveShake.x * 0.4f, moveShake.x)), (UnityEngine.Random.Range (0f, 1f) < 0.5f ? 1 : -1) * UnityEngine.Random.Range (moveShake.y * 0.4f, moveShake.y), 0);
+				moveShakeOffset = cam.transform.rotation * new Vector3 (((UnityEngine.Random.Range (0f, 1f) < 0.5f ? 1 : -1) * UnityEngine.Random.Range (moveShake.x * 0.4f, moveShake.x)), (UnityEngine.Random.Range (0f, 1f) < 0.5f ? 1 : -1) * UnityEngine.Random.Range (moveShake.y * 0.4f, moveShake.y), 0);
 			}
 			// The shake amplitude decays every frame, while the offset picked above is held until
 			// the next shake frame.

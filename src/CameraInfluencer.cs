@@ -24,9 +24,11 @@ public class CameraInfluencer : MonoBehaviour
 		}
 
 		targetsControl = GetComponent<ControlTypeTargets> ();
+	}
+
+	private void Start() {
 		if (camControllerOverride == null) {
-			// Holds only if the MainCamera controller's Awake has already run. Otherwise this
-			// stays null.
+			// In Start, every Awake has run, the MainCamera controller's too.
 			camControllerOverride = HQ.camController;
 		}
 	}

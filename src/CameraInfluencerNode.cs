@@ -35,7 +35,7 @@ public class CameraInfluencerNode : CameraNode
 	}
 
 	/// <summary>
-	/// Finds targetsNode, finds cameraInfluencer if not assigned by the user and sets the targetsNode's targetsController.
+	/// Finds targetsNode.
 	/// </summary>
 	override protected void Awake ()
 	{
@@ -56,10 +56,22 @@ public class CameraInfluencerNode : CameraNode
 				targetsNode = camNodes[i];
 			}
 		}
+	}
+
+	/// <summary>
+	/// Finds cameraInfluencer if not assigned by the user and sets the targetsNode's targetsController.
+	/// </summary>
+	override protected void Start ()
+	{
+		base.Start ();
+
+		if (!Application.isPlaying) {
+			return;
+		}
 
 		if (cameraInfluencer == null) {
-			// HQ.camInfluencer is set only by an influencer tagged MainCamera in its own Awake.
-			// Unity does not guarantee Awake order across objects.
+			// HQ.camInfluencer is set only by an influencer tagged MainCamera in its own Awake,
+			// which has run by Start, as has the influencer's lookup of its targetsControl.
 			cameraInfluencer = HQ.camInfluencer;
 		}
 		// cameraInfluencer must be assigned to something

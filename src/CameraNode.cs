@@ -40,11 +40,6 @@ public class CameraNode : TargetsNode
 	protected virtual void Awake()
 	{
 		this.cam = base.GetComponent<Camera>();
-		if (!this.overrideCamera)
-		{
-			this.camController = HQ.camController;
-		}
-		this.targetsController = this.camController;
 		if (!Application.isPlaying)
 		{
 			this.cam.depth = -2f;
@@ -57,6 +52,17 @@ public class CameraNode : TargetsNode
 		{
 			this.cam.enabled = false;
 		}
+	}
+	/// <summary>
+	/// Takes HQ.camController in Start, once every Awake, the controller's too, has run.
+	/// </summary>
+	protected virtual void Start()
+	{
+		if (!this.overrideCamera)
+		{
+			this.camController = HQ.camController;
+		}
+		this.targetsController = this.camController;
 	}
 	protected virtual void LateUpdate()
 	{

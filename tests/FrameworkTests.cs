@@ -22,11 +22,12 @@ public class FrameworkTests
     }
 
 
-    /// <summary>A camera rig of its own: a CameraController over an orthographic camera, at rest at the origin.</summary>
+    /// <summary>A camera rig of its own: a MainCamera CameraController over an orthographic camera, at rest at the origin.</summary>
     static CameraController Rig(float yaw = 0)
     {
         Host.BeginScene();
         var rig = new GameObject("Camera").AddComponent<CameraController>();
+        rig.tag = "MainCamera";
         rig.transform.rotation = Quaternion.Euler(0, yaw, 0);
         var cam = new GameObject("Main Camera").AddComponent<Camera>();
         cam.orthographic = true;
@@ -121,6 +122,20 @@ public class FrameworkTests
         influencer.active = false;
         Host.Frame();
         Assert.Equal(new[] { "World" }, cam.followTargets.Select(t => t.name));
+
+        // Woken before the rig, the node before the influencer: they still find it and each other.
+        Host.Reset();
+        Host.BeginScene();
+        influencerNode = Target("Node", 30, 20).AddComponent<CameraInfluencerNode>();
+        influencerNode.gameObject.AddComponent<TargetsNode>();
+        influencer = Target("Influencer", 0, 0).AddComponent<CameraInfluencer>();
+        influencer.tag = "MainCamera";
+        cam = Rig();
+        Host.Frame();
+        influencerNode.Activate();
+        Assert.Equal(new[] { "Influencer" }, cam.followTargets.Select(t => t.name));
+        Assert.Equal(new Vector3(30, 20, 0), influencer.targetsControl.targetPosition);
+        Assert.Equal(new Vector3(30, 20, 0), cam.targetPosition);
     }
 
     [Fact]
