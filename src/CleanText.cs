@@ -95,6 +95,7 @@ public class CleanText : MonoBehaviour {
 		string renderedLine = "";
 		this.renderedLines = new List<string>();
 		this.renderedTextWidth = 0;
+		this.lastActiveGlyph = null;
 
 		foreach(string paragraph in this.text.Split('\n')) {
 			string[] words;
@@ -154,9 +155,9 @@ public class CleanText : MonoBehaviour {
 			}
 			currentLineWidth = 0;
 			currentLineHeight += this.heightOfGlyph;
-			// Each rendered line keeps its trailing spaces, and paragraph ends keep '\n', so line
-			// lengths match the source text.
-			this.renderedLines.Add(renderedLine + '\n');
+			// Each rendered line keeps its trailing spaces, and paragraph ends keep '\n' in place of
+			// the space added after the last word, so line lengths match the source text.
+			this.renderedLines.Add(renderedLine.Remove(renderedLine.Length - 1) + '\n');
 			renderedLine = "";
 		}
 		

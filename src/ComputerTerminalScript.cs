@@ -35,7 +35,7 @@ public class ComputerTerminalScript : MonoBehaviour {
 		if (numberOfRenderedLines > this.maximumNumberOfLines) {
 			// Drops the oldest rendered lines to fit; if still too long it clears the input, then
 			// the whole output.
-			this.terminalOutput = this.terminalOutput.Substring(this.cleanText.GetLengthOfFirstXRenderedLines(numberOfRenderedLines - this.maximumNumberOfLines) - 1);
+			this.terminalOutput = this.terminalOutput.Substring(this.cleanText.GetLengthOfFirstXRenderedLines(numberOfRenderedLines - this.maximumNumberOfLines));
 			JustUpdateCleanText();
 			if (this.cleanText.GetRenderedLinesCount() > this.maximumNumberOfLines) {
 				this.playerInput = "";
@@ -134,7 +134,10 @@ public class ComputerTerminalScript : MonoBehaviour {
 				string inputString = Input.inputString.ToLower();
                 for (int i = 0; i < inputString.Length; i++) {
 					c = inputString[i];
-					AddPlayerChar(c);
+					// Return and keypad Enter also reach OnGUI, which submits the input.
+					if (c != '\n') {
+						AddPlayerChar(c);
+					}
 				}
 			}
 			GameObject lastGlyph = this.cleanText.GetLastActiveGlyph();

@@ -83,7 +83,11 @@ public class TypingControlTest : MonoBehaviour
         for (int i = 0; i < inputString.Length; i++)
         {
             c = inputString[i];
-            AddChar(c);
+            // Return and keypad Enter also reach OnGUI, which adds their line break.
+            if (c != '\n')
+            {
+                AddChar(c);
+            }
         }
 	}
 }

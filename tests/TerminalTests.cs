@@ -12,6 +12,13 @@ public class TerminalTests
     {
         Host.Type(input);
         Host.Frame();
+        Enter();
+    }
+
+    /// <summary>A real Return: its KeyDown, and its line break in the typed text.</summary>
+    static void Enter()
+    {
+        Host.Type("\n");
         Press(KeyCode.Return);
     }
 
@@ -51,7 +58,7 @@ public class TerminalTests
         Host.Frame();
         Assert.Equal("welcome to terminal|:::hi xI", Shown("terminaltext"));
         Press(KeyCode.Backspace);
-        Press(KeyCode.Return);
+        Enter();
         Host.Type("abcdefghijklmnop");
         Host.Frame();
         Assert.Equal("welcome to terminal|:::hi|:::abcdefghijklI", Shown("terminaltext"));
@@ -106,5 +113,14 @@ public class TerminalTests
         Assert.Equal("welcome to terminal|:::a|:::b|:::I", Shown("terminaltext"));
         Submit("c");
         Assert.Equal(":::a|:::b|:::c|:::I", Shown("terminaltext"));
+
+        // A wrapped first line drops whole, with no space left before the next.
+        Host.Reset();
+        TerminalScene.Build();
+        GameObject.Find("terminal").GetComponent<ComputerTerminalScript>().initialFirstLine = "welcome to the terminal";
+        Host.Frame();
+        Submit("a");
+        Submit("b");
+        Assert.Equal("terminal|:::a|:::b|:::I", Shown("terminaltext"));
     }
 }
