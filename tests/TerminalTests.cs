@@ -12,13 +12,6 @@ public class TerminalTests
     {
         Host.Type(input);
         Host.Frame();
-        Enter();
-    }
-
-    /// <summary>A real Return: its KeyDown, and its line break in the typed text.</summary>
-    static void Enter()
-    {
-        Host.Type("\n");
         Press(KeyCode.Return);
     }
 
@@ -58,7 +51,7 @@ public class TerminalTests
         Host.Frame();
         Assert.Equal("welcome to terminal|:::hi xI", Shown("terminaltext"));
         Press(KeyCode.Backspace);
-        Enter();
+        Press(KeyCode.Return);
         Host.Type("abcdefghijklmnop");
         Host.Frame();
         Assert.Equal("welcome to terminal|:::hi|:::abcdefghijklI", Shown("terminaltext"));
