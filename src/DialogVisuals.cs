@@ -59,9 +59,9 @@ public class DialogVisuals : MonoBehaviour
 		char lower = char.ToLowerInvariant(c);
 		if (lower >= 'a' && lower <= 'z')
 		{
-			return (float)(lower - 'a') / 25f;
+			return (lower - 'a') / 25f;
 		}
-		return (float)(lower % 26) / 25f;
+		return (lower % 26) / 25f;
 	}
 	public DialogVisuals.SpeechSettings GetSpeechSettings()
 	{
