@@ -179,10 +179,8 @@ public class DialogueUI : DialogueUIBehaviour
 
             bool intag = false;
             int index = 0;
-            foreach (var item in lineText)
+            foreach (char character in lineText)
             {
-                char character = item;
-
                 if (character != delayChar)
                 {
                     stringBuilder.Append(character);
