@@ -42,7 +42,7 @@ public class LoadyBar : MonoBehaviour
     {
         this.progress = progress;
         // Cosine easing: progress 0.5 gives half the scale, 0.25 only about 15%.
-        this.bar.localScale = Vector3.Lerp(this.emptyScale, this.fullScale, Mathf.InverseLerp(-1f, 1f, -Mathf.Cos(progress * 3.1415927f)));
+        this.bar.localScale = Vector3.Lerp(this.emptyScale, this.fullScale, Mathf.InverseLerp(-1f, 1f, -Mathf.Cos(progress * Mathf.PI)));
     }
 
     /// <summary>
