@@ -21,7 +21,7 @@ public class AspectUtility : MonoBehaviour
 	}
 	private void FitCamera(Camera cam)
 	{
-		float screenAspect = (float)Screen.width / (float)Screen.height;
+		float screenAspect = (float)Screen.width / Screen.height;
 		if (screenAspect > this._wantedAspectRatio)
 		{
 			// Wider screen: bars left and right.
