@@ -81,11 +81,11 @@ public class ResolutionInit : MonoBehaviour
 		// The style and position are applied twice, each time replacing the window style with
 		// WS_BORDER and covering the whole desktop.
 		SetWindowLong(GetForegroundWindow(), GWL_STYLE, WS_BORDER);
-		bool result = SetWindowPos(GetForegroundWindow(), 0,
+		SetWindowPos(GetForegroundWindow(), 0,
 			(int)screenPosition.x, (int)screenPosition.y, (int)(screenPosition.width), (int)(screenPosition.height), SWP_SHOWWINDOW);
 
 		SetWindowLong(GetForegroundWindow(), GWL_STYLE, WS_BORDER);
-		result = SetWindowPos(GetForegroundWindow(), 0,
+		SetWindowPos(GetForegroundWindow(), 0,
 			(int)screenPosition.x, (int)screenPosition.y, (int)(screenPosition.width), (int)(screenPosition.height), SWP_SHOWWINDOW);
 
         yield return null;
