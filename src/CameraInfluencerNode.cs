@@ -48,12 +48,12 @@ public class CameraInfluencerNode : CameraNode
 		}
 
 		// FindTargetsComponent
-		TargetsNode[] camNodes = GetComponents<TargetsNode>();
-		for (int i = 0; i < camNodes.Length; i++) {
+		TargetsNode[] targetsNodes = GetComponents<TargetsNode>();
+		for (int i = 0; i < targetsNodes.Length; i++) {
 			// The exact type check skips types derived from TargetsNode. If several match, the
 			// last one wins.
-			if (camNodes[i] != this && camNodes[i].GetType() == typeof(TargetsNode)) {
-				targetsNode = camNodes[i];
+			if (targetsNodes[i] != this && targetsNodes[i].GetType() == typeof(TargetsNode)) {
+				targetsNode = targetsNodes[i];
 			}
 		}
 	}
