@@ -52,11 +52,11 @@ public class ManagerDefault : MonoBehaviour
         }
     }
 
-    void OnApplicationPause(bool state)
+    void OnApplicationPause(bool paused)
     {
         // Resets the clock on resume so the time spent paused does not show up as one huge
         // realDeltaTime.
-        if (!state) { oldRealTime = Time.realtimeSinceStartup; }
+        if (!paused) { oldRealTime = Time.realtimeSinceStartup; }
     }
 
     void DefaultControls()
