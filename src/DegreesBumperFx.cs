@@ -19,20 +19,16 @@ public class DegreesBumperFx : DegreesBumper
 		}
 		if (this.turnOnObjects.Length > 0)
 		{
-			GameObject[] array = this.turnOnObjects;
-			for (int i = 0; i < array.Length; i++)
+			foreach (GameObject turnOnObject in this.turnOnObjects)
 			{
-				GameObject gameObject = array[i];
-				gameObject.SetActive(true);
+				turnOnObject.SetActive(true);
 			}
 		}
 		if (this.turnOffObjects.Length > 0)
 		{
-			GameObject[] array2 = this.turnOffObjects;
-			for (int j = 0; j < array2.Length; j++)
+			foreach (GameObject turnOffObject in this.turnOffObjects)
 			{
-				GameObject gameObject2 = array2[j];
-				gameObject2.SetActive(false);
+				turnOffObject.SetActive(false);
 			}
 		}
 		if (this.shake > 0f)
