@@ -13,7 +13,7 @@ public class DegreesDeleteIf : DegreesOnSpawn
 	/// </summary>
 	public override void OnSpawn()
 	{
-		bool flag = false;
+		bool shouldDelete = false;
 		if (this.variableName == string.Empty)
 		{
 			Debug.LogError("Check that in object '" + base.gameObject + "' there is text in the Variable Name field.");
@@ -26,13 +26,13 @@ public class DegreesDeleteIf : DegreesOnSpawn
 		// Both flags may be set, which deletes whatever the value is.
 		if (this.deleteIfFalse && !value.AsBool)
 		{
-			flag = true;
+			shouldDelete = true;
 		}
 		if (this.deleteIfTrue && value.AsBool)
 		{
-			flag = true;
+			shouldDelete = true;
 		}
-		if (flag)
+		if (shouldDelete)
 		{
 			this.Delete();
 		}
