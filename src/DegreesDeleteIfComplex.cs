@@ -18,32 +18,32 @@ public class DegreesDeleteIfComplex : DegreesDeleteIf
 		base.OnSpawn();
 		if (!this.deleted)
 		{
-			bool flag = false;
+			bool shouldDelete = false;
 			Value value = DegreesDialogManager.VarBank.GetValue(this.variableName);
 			// Numbers are rounded to the nearest integer before comparison, so 2.6 counts as 3.
-			int num = Mathf.RoundToInt(value.AsNumber);
-			if (this.integerDeleteIfEquals && num == this.integerValue)
+			int roundedValue = Mathf.RoundToInt(value.AsNumber);
+			if (this.integerDeleteIfEquals && roundedValue == this.integerValue)
 			{
-				flag = true;
+				shouldDelete = true;
 			}
-			if (this.integerDeleteIfLessThan && num < this.integerValue)
+			if (this.integerDeleteIfLessThan && roundedValue < this.integerValue)
 			{
-				flag = true;
+				shouldDelete = true;
 			}
-			if (this.integerDeleteIfGreaterThan && num > this.integerValue)
+			if (this.integerDeleteIfGreaterThan && roundedValue > this.integerValue)
 			{
-				flag = true;
+				shouldDelete = true;
 			}
 			string asString = value.AsString;
 			if (this.stringDeleteIfSame && asString == this.stringValue)
 			{
-				flag = true;
+				shouldDelete = true;
 			}
 			if (this.stringDeleteIfDifferent && asString != this.stringValue)
 			{
-				flag = true;
+				shouldDelete = true;
 			}
-			if (flag)
+			if (shouldDelete)
 			{
 				this.Delete();
 			}
