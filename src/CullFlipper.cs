@@ -11,22 +11,22 @@ public class CullFlipper : MonoBehaviour
 	private GameObject[] flipFaces;
 	private void Awake()
 	{
-		List<GameObject> list = new List<GameObject>();
+		List<GameObject> childObjects = new List<GameObject>();
 		foreach (Transform transform in base.transform)
 		{
-			list.Add(transform.gameObject);
+			childObjects.Add(transform.gameObject);
 		}
-		this.flipFaces = list.ToArray();
+		this.flipFaces = childObjects.ToArray();
 		this.turnedOn = (base.transform.forward.z > 0f);
 		this.Show();
 	}
 	private void Update()
 	{
 		// Reapplies visibility only when the facing side flips, not every frame.
-		bool flag = base.transform.forward.z > 0f;
-		if (flag != this.turnedOn)
+		bool facingForward = base.transform.forward.z > 0f;
+		if (facingForward != this.turnedOn)
 		{
-			this.turnedOn = flag;
+			this.turnedOn = facingForward;
 			this.Show();
 		}
 	}
