@@ -52,8 +52,8 @@ public class DegreesItemBank : MonoBehaviour
 	private void Refresh()
 	{
 		this.itemDictionary = new Dictionary<string, DegreesItem>();
-		int num = 0;
-		int num2 = 0;
+		int itemIndex = 0;
+		int noItemIndex = 0;
 		foreach (Transform transform in base.transform)
 		{
 			DegreesItem degreesItem = transform.gameObject.GetComponent<DegreesItem>();
@@ -66,8 +66,8 @@ public class DegreesItemBank : MonoBehaviour
 				{
 					transform.gameObject.name = "NO ITEM, NO SCRIPT? (" + transform.gameObject.name + ")";
 				}
-				transform.localPosition = new Vector3(-16f, (float)(-8 - 16 * num2));
-				num2++;
+				transform.localPosition = new Vector3(-16f, -8 - 16 * noItemIndex);
+				noItemIndex++;
 			}
 			else
 			{
@@ -92,9 +92,9 @@ public class DegreesItemBank : MonoBehaviour
 				{
 					// Idle items are stacked 16 units apart down the column; moving ones keep
 					// their position.
-					transform.localPosition = new Vector3(0f, (float)(-16 * num));
+					transform.localPosition = new Vector3(0f, -16 * itemIndex);
 				}
-				num++;
+				itemIndex++;
 			}
 		}
 		this.RefreshHeldItemPos();
@@ -108,13 +108,13 @@ public class DegreesItemBank : MonoBehaviour
 			{
 				// Inventory row spans the UI camera viewport between the padded left and right
 				// edges, one unit past the near plane.
-				Vector3 vector = HQ.camController.uiCam.ViewportToWorldPoint(new Vector3(this.inventoryEdgePadding, 1f - HQ.camController.uiCam.aspect * this.inventoryEdgePadding, HQ.camController.uiCam.nearClipPlane + 1f));
-				Vector3 vector2 = HQ.camController.uiCam.ViewportToWorldPoint(new Vector3(1f - this.inventoryEdgePadding, 1f - HQ.camController.uiCam.aspect * this.inventoryEdgePadding, HQ.camController.uiCam.nearClipPlane + 1f));
-				Vector3 vector3 = vector2 - vector;
-				float num = vector3.magnitude / (float)this.itemsPerScreenWidth;
+				Vector3 rowLeft = HQ.camController.uiCam.ViewportToWorldPoint(new Vector3(this.inventoryEdgePadding, 1f - HQ.camController.uiCam.aspect * this.inventoryEdgePadding, HQ.camController.uiCam.nearClipPlane + 1f));
+				Vector3 rowRight = HQ.camController.uiCam.ViewportToWorldPoint(new Vector3(1f - this.inventoryEdgePadding, 1f - HQ.camController.uiCam.aspect * this.inventoryEdgePadding, HQ.camController.uiCam.nearClipPlane + 1f));
+				Vector3 rowSpan = rowRight - rowLeft;
+				float slotWidth = rowSpan.magnitude / this.itemsPerScreenWidth;
 				// Slot i goes to column i mod the per-row count and row i divided by it. Example:
 				// with 16 per row, item 17 sits in column 1 of row 1.
-				Vector3 targetPosition = vector + vector3.normalized * (float)HQ.Mod(i, this.itemsPerScreenWidth) * num + Vector3.down * (float)Mathf.FloorToInt((float)(i / this.itemsPerScreenWidth)) * num;
+				Vector3 targetPosition = rowLeft + rowSpan.normalized * HQ.Mod(i, this.itemsPerScreenWidth) * slotWidth + Vector3.down * Mathf.FloorToInt(i / this.itemsPerScreenWidth) * slotWidth;
 				// z of -900 puts held items in front of other scene objects.
 				targetPosition.z = -900f;
 				this.itemDictionary[this.heldItems[i]].targetPosition = targetPosition;
