@@ -42,13 +42,13 @@ public class DegreesCameraManager : MonoBehaviour
 			}
 			// Needed view height: player height plus 20, or the dialogue box top minus 15 when it
 			// is shown.
-			float b = Mathf.Abs(this.player.transform.position.y) + 20f;
-			float b2 = (DialogueUI.ins.dialogContainer.gameObject.activeInHierarchy ? Mathf.Abs(Mathf.Max(DialogueUI.ins.dcTopLeft.position.y, DialogueUI.ins.dcTopRight.position.y)) : 0f) - 15f;
+			float playerViewHeight = Mathf.Abs(this.player.transform.position.y) + 20f;
+			float dialogueViewHeight = (DialogueUI.ins.dialogContainer.gameObject.activeInHierarchy ? Mathf.Abs(Mathf.Max(DialogueUI.ins.dcTopLeft.position.y, DialogueUI.ins.dcTopRight.position.y)) : 0f) - 15f;
 			float preferredZoom = this.preferredZoom;
 			// Zoom grows from the preferred value toward 225 as that height rises. Example: normal
 			// zoom 125 with a needed height of 150 above the camera gives InverseLerp(100, 200,
 			// 150) = 0.5, so 175.
-			float target = Mathf.Lerp(preferredZoom, this.maxZoom, Mathf.InverseLerp(preferredZoom - 25f, this.maxZoom - 25f, Mathf.Max(b, b2) - HQ.camController.cam.transform.position.y));
+			float target = Mathf.Lerp(preferredZoom, this.maxZoom, Mathf.InverseLerp(preferredZoom - 25f, this.maxZoom - 25f, Mathf.Max(playerViewHeight, dialogueViewHeight) - HQ.camController.cam.transform.position.y));
 			// Moves only a tenth of the way toward the target each frame, giving smoothing.
 			HQ.camController.targetZoom = Mathf.Lerp(Camera.main.orthographicSize, target, 0.1f);
 			// Falling below -225 kills the player once; with death looping the player is mirrored
@@ -76,8 +76,7 @@ public class DegreesCameraManager : MonoBehaviour
 	[Yarn.Unity.YarnCommand("SHAKE")]
 	public void Shake(string size)
 	{
-		string text = size.ToLower();
-		switch (text)
+		switch (size.ToLower())
 		{
 		case "tiny":
 		case "t":
