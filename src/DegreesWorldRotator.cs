@@ -167,7 +167,7 @@ public class DegreesWorldRotator : MonoBehaviour
                     // 0.95 ... 0.80 for repetitions 1 to 5, then 0.75 from the sixth.
                     if (deathRepetitions < 6)
                     {
-                        rotationVelocity *= -(1.05f - (float)deathRepetitions * 0.05f);
+                        rotationVelocity *= -(1.05f - deathRepetitions * 0.05f);
                     }
                     else
                     {
@@ -213,12 +213,12 @@ public class DegreesWorldRotator : MonoBehaviour
                         noLastMouse = false;
                     }
                     Vector3 mousePositionRMB = Input.mousePosition;
-                    Vector3 screenCenter = new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2));
+                    Vector3 screenCenter = new Vector3(Screen.width / 2, Screen.height / 2);
                     Vector3 lhs = lastMouseRMB - screenCenter;
                     Vector3 rhs = mousePositionRMB - screenCenter;
                     // Right drag rolls by the signed angle swept around screen centre; the cross
                     // product's z gives the direction.
-                    float rollAngle = Vector3.Angle(lhs, rhs) * (float)((Vector3.Cross(lhs, rhs).z >= 0f) ? 1 : -1);
+                    float rollAngle = Vector3.Angle(lhs, rhs) * ((Vector3.Cross(lhs, rhs).z >= 0f) ? 1f : -1f);
                     rotationInput += Vector3.forward * rollPerMouseDegree * rollAngle;
                     lastMouseRMB = mousePositionRMB;
                 }
@@ -349,7 +349,7 @@ public class DegreesWorldRotator : MonoBehaviour
         }
         else
         {
-            movementInDegrees = (float)DegreesLevelManager.ins.GetScenesForwardToCheckpoint() * 90f;
+            movementInDegrees = DegreesLevelManager.ins.GetScenesForwardToCheckpoint() * 90f;
         }
         // Adds the gap between the current yaw and the nearest right angle so the turn ends on a
         // 90-degree multiple.
