@@ -113,7 +113,6 @@ public class DegreesWorldRotator : MonoBehaviour
                 {
                     dialogRunner.StopDialogue();
                 }
-                Transform transform = Camera.main.transform;
                 Vector3 screenOffset = Vector3.Dot(dialogueSource.transform.position - player.transform.position, HQ.camController.cam.transform.right) * HQ.camController.cam.transform.right + Vector3.Dot(dialogueSource.transform.position - player.transform.position, HQ.camController.cam.transform.up) * HQ.camController.cam.transform.up;
                 // Projected onto the camera plane, the talker more than about 53 units (53² ≈
                 // 2800) from the player ends the conversation.
