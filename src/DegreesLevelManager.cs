@@ -286,8 +286,6 @@ public class DegreesLevelManager : MonoBehaviour {
 	}
 
 	void Update() {
-		Vector3 worldForward = world.transform.forward;
-
 		int worldrel = 0;
 
 		Quaternion rot = world.transform.rotation;
