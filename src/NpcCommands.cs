@@ -23,11 +23,11 @@ public class NpcCommands : MonoBehaviour
     public void DestroyNpc(string npcName)
     {
         // Find only sees active objects.
-        GameObject gameObject = GameObject.Find(npcName);
-        if (gameObject != null)
+        GameObject npc = GameObject.Find(npcName);
+        if (npc != null)
         {
-            Debug.Log("Destroying " + gameObject + ".");
-            gameObject.SetActive(false);
+            Debug.Log("Destroying " + npc + ".");
+            npc.SetActive(false);
             return;
         }
         Debug.Log("There's no GameObject named '" + npcName + "' to destroy...");
@@ -48,20 +48,20 @@ public class NpcCommands : MonoBehaviour
     [YarnCommand("CHANGEOTHER")]
     public void ChangeNpc(string npcName)
     {
-        GameObject gameObject = GameObject.Find(npcName);
-        if (gameObject != null)
+        GameObject npc = GameObject.Find(npcName);
+        if (npc != null)
         {
-            this.ChangeNpc(gameObject);
+            this.ChangeNpc(npc);
             return;
         }
         Debug.Log("There's no GameObject named '" + npcName + "' to change...");
     }
 
-    private void ChangeNpc(GameObject gameObject)
+    private void ChangeNpc(GameObject npc)
     {
-        if (gameObject != null)
+        if (npc != null)
         {
-            NpcChanger[] componentsInChildren = gameObject.GetComponentsInChildren<NpcChanger>();
+            NpcChanger[] componentsInChildren = npc.GetComponentsInChildren<NpcChanger>();
             int i = 0;
             while (i < componentsInChildren.Length)
             {
