@@ -28,8 +28,8 @@ public class MultiClipPlayer : MonoBehaviour
 
     public static void Initialize()
     {
-        GameObject gameObject = new GameObject("[ Mx CLIP PLAYER ]");
-        MultiClipPlayer._ins = gameObject.AddComponent<MultiClipPlayer>();
+        GameObject playerObject = new GameObject("[ Mx CLIP PLAYER ]");
+        MultiClipPlayer._ins = playerObject.AddComponent<MultiClipPlayer>();
         MultiClipPlayer._ins.multiSources = new List<AudioSource>();
         MultiClipPlayer._ins.stoppingSources = new List<AudioSource>();
     }
@@ -60,9 +60,9 @@ public class MultiClipPlayer : MonoBehaviour
         {
             if (i == count)
             {
-                GameObject gameObject = new GameObject("[ CLIP SRC ]");
-                gameObject.transform.SetParent(base.transform);
-                this.multiSources.Add(gameObject.AddComponent<AudioSource>());
+                GameObject sourceObject = new GameObject("[ CLIP SRC ]");
+                sourceObject.transform.SetParent(base.transform);
+                this.multiSources.Add(sourceObject.AddComponent<AudioSource>());
             }
             if (!this.multiSources[i].isPlaying)
             {
