@@ -266,14 +266,14 @@ public class BabelScript : MonoBehaviour {
 				} else {
 					resetProgress += Time.deltaTime * resetSpeed;
 					// Cosine eases from 1 to -1; raising to 0.9 keeps the sign and slightly
-					// sharpens the ends, and (1 - num) / 2 maps to a 0..1 lerp factor.
-					float num = Mathf.Cos(resetProgress * Mathf.PI);
-					if (num < 0) {
-						num = -Mathf.Pow(Mathf.Abs(num), 0.9f);
+					// sharpens the ends, and (1 - eased) / 2 maps to a 0..1 lerp factor.
+					float eased = Mathf.Cos(resetProgress * Mathf.PI);
+					if (eased < 0) {
+						eased = -Mathf.Pow(Mathf.Abs(eased), 0.9f);
 					} else {
-						num = Mathf.Pow(num, 0.9f);
+						eased = Mathf.Pow(eased, 0.9f);
 					}
-					transform.rotation = Quaternion.Lerp(resetStartingQuaternion, homeRot, (1 - num) / 2);
+					transform.rotation = Quaternion.Lerp(resetStartingQuaternion, homeRot, (1 - eased) / 2);
 				}
 			} else if (pa.IsDead()) { // death
 				if (!deadFlip) {
@@ -316,9 +316,9 @@ public class BabelScript : MonoBehaviour {
 					} else {
 	                     // Frame-rate independent smoothing: about 0.1^(30*dt) of the gap is
 	                     // left each frame.
-	                     float num = Mathf.Pow(0.1f, 30 * Time.deltaTime);
-	                     if (num < 1) {
-	                             Camera.main.transform.position = Camera.main.transform.position * num + (1 - num) * camHomePos;
+	                     float gapLeft = Mathf.Pow(0.1f, 30 * Time.deltaTime);
+	                     if (gapLeft < 1) {
+	                             Camera.main.transform.position = Camera.main.transform.position * gapLeft + (1 - gapLeft) * camHomePos;
 	                     }
 	                 }
 				}
@@ -326,9 +326,9 @@ public class BabelScript : MonoBehaviour {
 					if (Mathf.Abs(Camera.main.orthographicSize - camHomeSize) < 0.1f) {
 						Camera.main.orthographicSize = camHomeSize;
 					} else {
-	                     float num = Mathf.Pow(0.1f, 30 * Time.deltaTime);
-	                     if (num < 1) {
-	                             Camera.main.orthographicSize = Camera.main.orthographicSize * num + (1 - num) * camHomeSize;
+	                     float gapLeft = Mathf.Pow(0.1f, 30 * Time.deltaTime);
+	                     if (gapLeft < 1) {
+	                             Camera.main.orthographicSize = Camera.main.orthographicSize * gapLeft + (1 - gapLeft) * camHomeSize;
 	                     }
 	                 }
 				}
@@ -340,23 +340,23 @@ public class BabelScript : MonoBehaviour {
 					if (Input.GetMouseButtonDown(0)) {
 						lastMouse = Input.mousePosition;
 					}
-					Vector3 delta = Input.mousePosition;
-					rotationVelocity += new Vector3( pitchPerMousePixel * (delta.y - lastMouse.y), yawPerMousePixel * (delta.x - lastMouse.x));
-					lastMouse = delta;
+					Vector3 mouse = Input.mousePosition;
+					rotationVelocity += new Vector3( pitchPerMousePixel * (mouse.y - lastMouse.y), yawPerMousePixel * (mouse.x - lastMouse.x));
+					lastMouse = mouse;
 				}
 				if (Input.GetMouseButton(1)) {
 					if (Input.GetMouseButtonDown(1)) {
 						lastMouseRMB = Input.mousePosition;
 					}
-					Vector3 delta = Input.mousePosition;
+					Vector3 mouse = Input.mousePosition;
 					Vector3 center = new Vector3(Screen.width / 2, Screen.height / 2);
 					Vector3 lastPoint = lastMouseRMB - center;
-					Vector3 newPoint = delta - center;
+					Vector3 newPoint = mouse - center;
 					// Sign of the cross product's z gives the turn direction around the screen
 					// centre.
 					bool ccw = Vector3.Cross(lastPoint, newPoint).z < 0;
 					rotationVelocity += Vector3.forward * rollPerMouseDegree * Vector3.Angle(lastPoint, newPoint) * (ccw ? -1: 1);
-					lastMouseRMB = delta;
+					lastMouseRMB = mouse;
 				}
 			}
 		}
