@@ -23,43 +23,43 @@ public class MotherOfSounds : MonoBehaviour {
     /// </summary>
     public static void SoundmakerStopAll(string name) {
 
-        Transform obj =  mos.transform.Find(name);
+        Transform child =  mos.transform.Find(name);
 
-        obj.GetComponent<SoundmakerScript>().StopAll();
+        child.GetComponent<SoundmakerScript>().StopAll();
     }
     public static void SoundmakerPlayAll(string name) {
 
-        Transform obj =  mos.transform.Find(name);
+        Transform child =  mos.transform.Find(name);
 
-        obj.GetComponent<SoundmakerScript>().PlayAll();
+        child.GetComponent<SoundmakerScript>().PlayAll();
     }
 
     public static void SoundmakerSilenceAll(string name) {
 
-        Transform obj =  mos.transform.Find(name);
+        Transform child =  mos.transform.Find(name);
 
-        obj.GetComponent<SoundmakerScript>().SilenceAll();
+        child.GetComponent<SoundmakerScript>().SilenceAll();
     }
 
     public static void SoundmakerFadeInAll(string name) {
 
-        Transform obj =  mos.transform.Find(name);
+        Transform child =  mos.transform.Find(name);
 
-        obj.GetComponent<SoundmakerScript>().FadeInAll();
+        child.GetComponent<SoundmakerScript>().FadeInAll();
     }
 
     public static void SoundmakerFadeOutAll(string name) {
 
-        Transform obj =  mos.transform.Find(name);
+        Transform child =  mos.transform.Find(name);
 
-        obj.GetComponent<SoundmakerScript>().FadeOutAll();
+        child.GetComponent<SoundmakerScript>().FadeOutAll();
     }
 
     public static AudioSource SoundmakerGetAudioSource(string soundMaker, string sourceName) {
 
-        Transform obj =  mos.transform.Find(soundMaker);
+        Transform child =  mos.transform.Find(soundMaker);
 
-        return obj.GetComponent<SoundmakerScript>().GetAudioSource(sourceName);
+        return child.GetComponent<SoundmakerScript>().GetAudioSource(sourceName);
     }
         
 
@@ -75,15 +75,15 @@ public class MotherOfSounds : MonoBehaviour {
         }
         else
         {
-            Transform obj =  mos.transform.Find(name);
+            Transform child =  mos.transform.Find(name);
 
-            if (obj == null)
+            if (child == null)
             {
                 print("could not find object '"+name+"' (ensure it is inside your MotherOfSounds object)");
             }
             else
             {
-                obj.GetComponent<SoundmakerScript>().PlayRandom();
+                child.GetComponent<SoundmakerScript>().PlayRandom();
             }
         }
     }
@@ -93,8 +93,8 @@ public class MotherOfSounds : MonoBehaviour {
     /// </summary>
     public static AudioSource GetAudioSource(string name)
     {
-        Transform obj = mos.transform.Find(name);
-        return obj.GetComponent<AudioSource>();
+        Transform child = mos.transform.Find(name);
+        return child.GetComponent<AudioSource>();
     }
 
     public static void PlayAudioSource(string name)
@@ -105,15 +105,15 @@ public class MotherOfSounds : MonoBehaviour {
         }
         else
         {
-            Transform obj =  mos.transform.Find(name);
+            Transform child =  mos.transform.Find(name);
 
-            if (obj == null)
+            if (child == null)
             {
                 print("could not find object '"+name+"' (ensure it is inside your MotherOfSounds object)");
             }
             else
             {
-                obj.GetComponent<AudioSource>().Play();
+                child.GetComponent<AudioSource>().Play();
             }
         }
     }
