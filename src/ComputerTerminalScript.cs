@@ -129,11 +129,9 @@ public class ComputerTerminalScript : MonoBehaviour {
 	void Update () {
 		if (this.waitingForInput) {
 			if (ComputerTerminalScript.activeTerminal == this) {
-				char c;
 				// Lowercased because the alphabet is lowercase.
 				string inputString = Input.inputString.ToLower();
-                for (int i = 0; i < inputString.Length; i++) {
-					c = inputString[i];
+                foreach (char c in inputString) {
 					// Return and keypad Enter also reach OnGUI, which submits the input.
 					if (c != '\n') {
 						AddPlayerChar(c);

@@ -79,10 +79,8 @@ public class TypingControlTest : MonoBehaviour
 	void Update () {
         // Input is lowercased before the font check, so capitals use the lowercase glyphs.
         string inputString = Input.inputString.ToLower();
-        char c;
-        for (int i = 0; i < inputString.Length; i++)
+        foreach (char c in inputString)
         {
-            c = inputString[i];
             // Return and keypad Enter also reach OnGUI, which adds their line break.
             if (c != '\n')
             {
