@@ -281,8 +281,8 @@ public class PlayerAnimator : MonoBehaviour {
 				AudioSource landingSound = MotherOfSounds.GetAudioSource("landing");
 				// Louder for harder landings: a peak fall speed of -4 gives volume 1 - 1/4 = 0.75;
 				// speeds slower than -1 give a volume below zero.
-				float volume = 1.0f / (-this.rememberFalling);
-				landingSound.volume = 1f - volume;
+				float volumeDrop = 1.0f / (-this.rememberFalling);
+				landingSound.volume = 1f - volumeDrop;
 				landingSound.Play();
 				this.rememberFalling = 0;
 			}
