@@ -35,7 +35,6 @@ public class Triangulator
         // If a full lap of 2*nv tries finds no ear (self-crossing or degenerate outline) it stops
         // and returns the triangles found so far.
         int count = 2 * nv;
-        int m = 0;
         for(int v = nv - 1; nv > 2;) {
             if ((count--) <= 0)
                 return indices.ToArray ();
@@ -58,8 +57,6 @@ public class Triangulator
                 indices.Add (a);
                 indices.Add (b);
                 indices.Add (c);
-                 
-                m++;
                  
                 // Removes the ear tip from V, shifting later entries down.
                 for (s = v, t = v + 1; t < nv; s++, t++)
