@@ -63,11 +63,11 @@ public class DegreesCameraManager : MonoBehaviour
 				{
 					this.player.transform.position = new Vector3(this.player.transform.position.x, -this.player.transform.position.y, this.player.transform.position.z);
 					HQ.camController.SmackCamera(new Vector2(this.player.cleanmover.GetVelocityX(), this.player.cleanmover.GetVelocityY()), 0f, 0f);
-					SecondaryVisMover[] componentsInChildren = this.player.graphic.GetComponentsInChildren<SecondaryVisMover>();
-					for (int i = 0; i < componentsInChildren.Length; i++)
+					SecondaryVisMover[] secondaryVisMovers = this.player.graphic.GetComponentsInChildren<SecondaryVisMover>();
+					for (int i = 0; i < secondaryVisMovers.Length; i++)
 					{
 						// Secondary visuals are snapped so they do not trail across the teleport.
-						componentsInChildren[i].MoveInstantly();
+						secondaryVisMovers[i].MoveInstantly();
 					}
 				}
 			}

@@ -23,11 +23,11 @@ public class NpcChanger : MonoBehaviour
     /// </summary>
     public static void Setup()
     {
-        NpcChanger[] componentsInChildren = DegreesLevelManager.ins.transform.GetComponentsInChildren<NpcChanger>(true);
-        NpcChanger.changedTracker = new bool[componentsInChildren.Length];
-        for (int i = 0; i < componentsInChildren.Length; i++)
+        NpcChanger[] npcChangers = DegreesLevelManager.ins.transform.GetComponentsInChildren<NpcChanger>(true);
+        NpcChanger.changedTracker = new bool[npcChangers.Length];
+        for (int i = 0; i < npcChangers.Length; i++)
         {
-            componentsInChildren[i].changeIndex = i;
+            npcChangers[i].changeIndex = i;
         }
     }
 

@@ -61,14 +61,14 @@ public class NpcCommands : MonoBehaviour
     {
         if (npc != null)
         {
-            NpcChanger[] componentsInChildren = npc.GetComponentsInChildren<NpcChanger>();
+            NpcChanger[] npcChangers = npc.GetComponentsInChildren<NpcChanger>();
             int i = 0;
-            while (i < componentsInChildren.Length)
+            while (i < npcChangers.Length)
             {
                 // The exact type check leaves glow changers out.
-                if (componentsInChildren[i].GetType() != typeof(NpcGlowChanger))
+                if (npcChangers[i].GetType() != typeof(NpcGlowChanger))
                 {
-                    componentsInChildren[i].Change();
+                    npcChangers[i].Change();
                 }
                 i++;
             }
