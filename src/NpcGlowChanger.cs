@@ -39,7 +39,7 @@ public class NpcGlowChanger : NpcChanger
         SpriteRenderer srend = base.GetComponentInChildren<SpriteRenderer>();
         int i = 0;
         // Capped at 1000 frames so a target the easing never reaches cannot loop forever.
-        while (i < 1000 && !(srend == null))
+        while (i < 1000 && srend != null)
         {
             float newStrokeSize = HQ.EaseFloat(srend.material.GetFloat("_strokeSize"), stopGlow ? 0f : this.glowStrokeSize, 1f, 0.1f);
             srend.material.SetFloat("_strokeSize", newStrokeSize);
